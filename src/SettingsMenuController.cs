@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Settings menu; only supplies the object to select first, and the other members do nothing.
+/// </summary>
+public class SettingsMenuController : MonoBehaviour, IMenuController
+{
+
+    [SerializeField] GameObject firstSelected = null;
+
+    public void ChangeSelection(Vector2 direction)
+    {
+    }
+
+    public GameObject GetFirstSelected()
+    {
+        return firstSelected;
+    }
+
+    public void PressButton()
+    {
+    }
+
+    public void SelectObject(GameObject selectedObject)
+    {
+    }
+}
