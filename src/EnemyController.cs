@@ -96,6 +96,24 @@ public class EnemyController : MonoBehaviour, IHealthController, IHittable {
         luna.RemoveEnemy(gameObject);
     }
 
+    Coroutine poisonCoroutine;
+
+    public void GetPoisoned(float timeBetweenDamage, float hp) {
+        // Replaces any running poison, so repeated poisoning never stacks ticks.
+        if (poisonCoroutine != null) {
+            StopCoroutine(poisonCoroutine);
+        }
+        poisonCoroutine = StartCoroutine(BePoisoned(timeBetweenDamage, hp));
+    }
+
+    // Loses hp silently every timeBetweenDamage seconds while the enemy lives.
+    private System.Collections.IEnumerator BePoisoned(float timeBetweenDamage, float hp) {
+        while (health > 0) {
+            yield return new WaitForSeconds(timeBetweenDamage);
+            adjustHealth(-hp, true);
+        }
+    }
+
     public GameObject GetGameObject() {
 
         return gameObject;

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using StorypointMessenger;
+using static StorypointMessenger;
 
 public class FadeToBlackController : MonoBehaviour
 {

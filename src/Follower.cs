@@ -71,6 +71,12 @@ public class Follower : MonoBehaviour
         isStopped = false;
     }
 
+    // Keeps the current keepDistance setting
+    public void ChangeTarget(Transform newTarget)
+    {
+        ChangeTarget(newTarget, keepDistance);
+    }
+
     private void OnPathComplete(Path p)
     {
         if (!p.error && ((keepDistance && Vector3.Distance(target.position, transform.position) > 3f) 

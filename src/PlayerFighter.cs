@@ -4,7 +4,7 @@ using UnityEngine;
 using Rewired;
 using Cinemachine;
 using Cinemachine.PostFX;
-using Settings;
+using static Settings;
 using UnityEngine.UI;
 
 public class PlayerFighter : MonoBehaviour, IHealthController, IDamageController

@@ -1,4 +1,4 @@
-using StorypointMessenger;
+using static StorypointMessenger;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -12,8 +12,7 @@ public class ToggleButtonController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Indices are 1-based here, while setOptionActive compares against 0-based array
-        // positions.
+        // Indices are 1-based here; setOptionActive maps them to 0-based array positions.
         currentOptionSelected = 1;
         totalNumberOfOptions = options.Length;
     }
@@ -44,7 +43,6 @@ public class ToggleButtonController : MonoBehaviour
         } 
         else
         {
-            currentOptionSelected -= 1;
             setOptionActive(currentOptionSelected);
         }
     }
@@ -53,7 +51,7 @@ public class ToggleButtonController : MonoBehaviour
     {
         for (int i = 0; i < totalNumberOfOptions; i++)
         {
-            if (i == x)
+            if (i == x - 1)
             {
                 options[i].SetActive(true);
             }

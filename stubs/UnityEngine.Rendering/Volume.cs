@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.Rendering.Volume (render pipeline not available here): holds a profile; nothing is rendered.
+namespace UnityEngine.Rendering
+{
+    public class Volume : MonoBehaviour
+    {
+        private VolumeProfile profileValue;
+
+        public bool isGlobal = true;
+        public float priority;
+        public float weight = 1f;
+
+        /// <summary>The volume's own profile; an empty one is made on first use when none is set.</summary>
+        public VolumeProfile profile
+        {
+            get
+            {
+                if (profileValue == null)
+                {
+                    profileValue = ScriptableObject.CreateInstance<VolumeProfile>();
+                }
+                return profileValue;
+            }
+            set { profileValue = value; }
+        }
+    }
+}
