@@ -138,6 +138,34 @@ namespace UnityEngine
             return t.Assembly == typeof(Object).Assembly;
         }
 
+        // A new game component gets Unity's serialized defaults: empty strings, arrays and lists instead of null.
+        internal static void FillSerializedDefaults(Component c)
+        {
+            for (Type t = c.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(Flags))
+                {
+                    if (f.IsInitOnly || f.IsLiteral || f.GetValue(c) != null || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
+                        || f.IsDefined(typeof(NonSerializedAttribute), false))
+                    {
+                        continue;
+                    }
+                    if (f.FieldType == typeof(string))
+                    {
+                        f.SetValue(c, "");
+                    }
+                    else if (f.FieldType.IsArray)
+                    {
+                        f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    }
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                    }
+                }
+            }
+        }
+
         private static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth = 0)
         {
             for (Type t = source.GetType(); t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component)

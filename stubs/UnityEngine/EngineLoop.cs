@@ -376,6 +376,7 @@ namespace UnityEngine
                 }
             }
             Component c = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillSerializedDefaults(c);
             c.owner = go;
             go.components.Add(c);
             Register(c);

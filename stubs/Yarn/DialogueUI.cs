@@ -142,7 +142,7 @@ namespace Yarn.Unity
                 button.onClick.RemoveAllListeners();
                 button.onClick.AddListener(() => SelectOption(optionIndex));
 
-                Text label = button.GetComponentInChildren<Text>();
+                Text label = button.GetComponentInChildren<Text>(true);
                 if (label != null)
                 {
                     label.text = options[i];
