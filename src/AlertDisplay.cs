@@ -25,7 +25,6 @@ public class AlertDisplay : MonoBehaviour
     public float timeBetweenAlerts = .25f; //seconds the box stays hidden between two alerts
 
     private Queue<string> alerts = new Queue<string>();
-    private string lastQueued = null;
     private Coroutine displayCoroutine = null;
 
     private void Awake()
@@ -100,17 +99,8 @@ public class AlertDisplay : MonoBehaviour
         AddAlert("Out of " + item + "!");
     }
 
-    /// <summary>
-    /// Repeats of the alert that was queued last are dropped, so pressing throw again and again
-    /// with no item left does not stack up the same alert.
-    /// </summary>
     private void AddAlert(string message)
     {
-        if (message == lastQueued)
-        {
-            return;
-        }
-        lastQueued = message;
         alerts.Enqueue(message);
 
         if (displayCoroutine == null && gameObject.activeInHierarchy)
@@ -142,7 +132,6 @@ public class AlertDisplay : MonoBehaviour
             }
             yield return new WaitForSeconds(timeBetweenAlerts);
         }
-        lastQueued = null;
         displayCoroutine = null;
     }
 }

@@ -71,21 +71,10 @@ public class FriendsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Replaces the list with the loaded one; repeated names keep only their first entry.
+    /// Replaces the list with the loaded one.
     /// </summary>
     public void SetFriends(List<FriendsCatalog.Friend> newFriends)
     {
-        friends = new List<FriendsCatalog.Friend>();
-        if (newFriends == null)
-        {
-            return;
-        }
-        foreach (FriendsCatalog.Friend friend in newFriends)
-        {
-            if (friend != null && !IsFriend(friend.name))
-            {
-                friends.Add(friend);
-            }
-        }
+        friends = newFriends;
     }
 }

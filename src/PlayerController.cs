@@ -18,7 +18,6 @@ public class PlayerController : MonoBehaviour
     //collectable items currently in reach, kept up to date by CollectableItem
     public List<CollectableItem> currentItems = new List<CollectableItem>();
     public Transform respawnPoint;
-    public bool isPoisoned;
 
     //the selector menu holds the throw and ability selectors
     public GameObject selectorMenu;
@@ -90,8 +89,6 @@ public class PlayerController : MonoBehaviour
         {
             Debug.LogWarning("No respawn point set for Luna");
         }
-
-        isPoisoned = PlayerPrefs.GetInt("IsPoisoned") == 1;
 
         // Added here when the input controller was not ready in Awake
         if (!handlersAdded)
