@@ -18,6 +18,7 @@ public class PlayerController : MonoBehaviour
     //collectable items currently in reach, kept up to date by CollectableItem
     public List<CollectableItem> currentItems = new List<CollectableItem>();
     public Transform respawnPoint;
+    public bool isPoisoned;
 
     //the selector menu holds the throw and ability selectors
     public GameObject selectorMenu;
