@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -24,7 +25,8 @@ public class AbilitySelectorController : MonoBehaviour
     /// </summary>
     private void Step(int direction)
     {
-        List<string> abilities = new List<string>(PlayerPrefs.GetString("Abilities", "nothing").Split(','));
+        // A name learned twice counts once.
+        List<string> abilities = PlayerPrefs.GetString("Abilities", "nothing").Split(',').Distinct().ToList();
         // A selection no longer in the list counts as the first entry.
         int index = Mathf.Max(abilities.IndexOf(currentlySelected), 0);
         currentlySelected = abilities[(index + direction + abilities.Count) % abilities.Count];

@@ -53,7 +53,8 @@ public class SetupButtonGlyph : MonoBehaviour
 
             string controllerGUID = (controllerType as Joystick).hardwareTypeGuid.ToString().Trim();
 
-            Dictionary<int, string> actionToName = InputGlyphLookup.controllers[controllerGUID];
+            Dictionary<int, string> actionToName;
+            InputGlyphLookup.controllers.TryGetValue(controllerGUID, out actionToName);
             if (actionToName != null)
             {
                 imageName = actionToName[actionId];

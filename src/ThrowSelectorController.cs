@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -36,7 +37,8 @@ public class ThrowSelectorController : MonoBehaviour
     /// </summary>
     private void Step(int direction)
     {
-        List<string> knownThrows = new List<string>(PlayerPrefs.GetString("KnownThrows", "nothing").Split(','));
+        // A name learned twice counts once.
+        List<string> knownThrows = PlayerPrefs.GetString("KnownThrows", "nothing").Split(',').Distinct().ToList();
         // A selection no longer in the list counts as the first entry.
         int index = Mathf.Max(knownThrows.IndexOf(currentlySelected), 0);
         currentlySelected = knownThrows[(index + direction + knownThrows.Count) % knownThrows.Count];

@@ -116,7 +116,15 @@ namespace Rewired
                 data.actionName = action.name;
                 data.eventType = InputActionEventType.ButtonJustPressed;
                 data.updateLoop = UpdateLoopType.Update;
-                entry.callback(data);
+                // As in Unity, a handler's exception is logged and the other handlers still run.
+                try
+                {
+                    entry.callback(data);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 
