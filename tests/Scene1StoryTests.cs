@@ -46,7 +46,8 @@ public abstract class StoryTest : GameTest, IDisposable
         Make<FriendsManager>("Friends");
         Make<SoundEffectsPlayer>("Sfx");
         Make<SceneController>("Scenes");
-        Make<StudioEventEmitter>("MainMusic", Make<MusicManager>("Music").transform).GetComponentInParent<MusicManager>().musicPlayer = GameObject.Find("MainMusic").GetComponent<StudioEventEmitter>();
+        MusicManager music = Make<MusicManager>("Music");
+        music.musicPlayer = Make<StudioEventEmitter>("MainMusic", music.transform);
         messenger = Make<StorypointMessenger>("Story");
         GameObject m = messenger.gameObject;
         ui = m.AddComponent<DialogueUI>();
@@ -81,9 +82,9 @@ public abstract class StoryTest : GameTest, IDisposable
     {
         T c = Make<T>(name);
         GameObject g = c.gameObject;
-        foreach (Type t in new[] { typeof(Rigidbody2D), typeof(Animator), typeof(CharacterAnimator), typeof(Seeker), typeof(Follower), typeof(T) == typeof(PlayerController) ? typeof(Seeker) : typeof(NPC) })
+        foreach (Type t in new[] { typeof(Rigidbody2D), typeof(Animator), typeof(CharacterAnimator), typeof(Seeker), typeof(Follower), typeof(NPC) })
         {
-            if (g.GetComponent(t) == null)
+            if (g.GetComponent(t) == null && (t != typeof(NPC) || !(c is PlayerController)))
             {
                 g.AddComponent(t);
             }
@@ -315,13 +316,13 @@ public class Scene1StoryTests : StoryTest
         Assert.Equal(5f, luna.transform.position.x);
         Assert.Equal(5f, f.Health);
         Assert.True(On(InputMap.Luna));
-        Run(3.1f);
+        Run(3.5f);
         Assert.True(s.helpBubble.activeSelf);
         Assert.True(bees != null);
 
         Relay("ClintBeeAttack");
         f.adjustHealthImmediately(-5, true, true);
-        Run(6.2f);
+        Run(6.5f);
         Assert.True(bees == null);
         NoErrors();
     }

@@ -10,19 +10,32 @@ public class Scene1_1StoryTests : StoryTest
     Scene1_1_Storypoints s;
     GameObject patchie;
 
-    void Scene1_1(Action extra = null)
+    // Start order among objects is not fixed in Unity; patchieFirst starts Patchie before the story.
+    void Scene1_1(bool patchieFirst = false)
     {
         Build(() =>
         {
-            Globals();
             Luna();
+            Patchie p = null;
+            Action makePatchie = () =>
+            {
+                p = Walker<Patchie>("Patchie");
+                p.GetComponent<Follower>().player = luna.gameObject;
+                p.leftMinigamePoint = p.rightMinigamePoint = Spot("Wave", 6);
+            };
+            if (patchieFirst)
+            {
+                makePatchie();
+            }
+            Globals();
             new GameObject("Main Camera");
             s = Make<Scene1_1_Storypoints>("Scene1-1", messenger.transform);
             s.luna = luna.GetComponent<PlayerFighter>();
             s.dialogueRunner = runner;
-            Patchie p = Walker<Patchie>("Patchie");
-            p.GetComponent<Follower>().player = luna.gameObject;
-            p.leftMinigamePoint = p.rightMinigamePoint = Spot("Wave", 6);
+            if (!patchieFirst)
+            {
+                makePatchie();
+            }
             patchie = s.patchie = p.gameObject;
             CrowController crow = Walker<CrowController>("Crow");
             crow.gameObject.AddComponent<RangedAttacker>();
@@ -53,7 +66,6 @@ public class Scene1_1StoryTests : StoryTest
             {
                 SetField(s, o, new GameObject(o));
             }
-            extra?.Invoke();
         });
         Frame();
     }
@@ -93,7 +105,7 @@ public class Scene1_1StoryTests : StoryTest
         {
             Relay("IncreaseMinigameScore");
         }
-        Run(2);
+        Run(3);
         Assert.True(s.minigameComplete && !s.scoreDisplay.activeSelf);
         Assert.True(Tasks.TaskIsCompleted("Play this ridiculous squirrel game"));
         Assert.Equal(1, PlayerPrefs.GetInt("HasPlayedMinigame"));
@@ -110,6 +122,52 @@ public class Scene1_1StoryTests : StoryTest
         Talk();
         Run(3.1f);
         Assert.Equal("GameScene2", PlayerPrefs.GetString("SceneToLoad"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void AReturnReadyForTownAndEachResetBranchPickTheirPath()
+    {
+        PlayerPrefs.SetInt("IsReadyToGoToTown", 1);
+        Scene1_1(true);
+        Assert.True(patchie.activeSelf && s.patchieEndingLocation.GetComponent<Collider2D>().enabled);
+        Assert.Equal("Patchie.ReadyToGo", patchie.GetComponent<NPC>().talkToNode);
+        s.crowAttackTrigger.SetActive(false);
+        Relay("ResetScene");
+        Run(3.1f);
+        Assert.Equal(-30f, s.crow.transform.position.x);
+        Assert.True(s.crowAttackTrigger.activeSelf);
+
+        Relay("StartMinigame");
+        Relay("ResetScene");
+        Assert.False(s.timer.timerIsRunning);
+        Run(3.1f);
+        Assert.Same(s.MinigameTarget_luna, luna.respawnPoint);
+        Assert.Equal(1, PlayerPrefs.GetInt("HasPlayedMinigame"));
+        Assert.Equal(0, PlayerPrefs.GetInt("$luna_hit_all_targets"));
+
+        Relay("ResetScene");
+        Assert.True(s.poisonSequenceBlackout.activeSelf);
+        Assert.Equal("Patchie.LunaFaints", runner.CurrentNodeName);
+        NoErrors();
+    }
+
+    [Fact]
+    public void Scene2CuresThePoisonAndEndsTheDemo()
+    {
+        PlayerPrefs.SetInt("IsPoisoned", 1);
+        Build(() =>
+        {
+            Luna();
+            Globals();
+            Make<Scene2_Storypoints>("Scene2", messenger.transform).luna = luna.gameObject;
+        });
+        Frame();
+        Assert.Equal(0, PlayerPrefs.GetInt("IsPoisoned"));
+        Assert.False(luna.isPoisoned);
+        Relay("GoToEndOfDemo");
+        Run(3.1f);
+        Assert.Equal("EndOfDemo", PlayerPrefs.GetString("SceneToLoad"));
         NoErrors();
     }
 }

@@ -58,6 +58,8 @@ public class SoundAndVisualTests : GameTest
 
         music.PlayBattleMusic();
         music.SoftenMusic();
+        music.TriggerMainMusicParameter("Area", 2);
+        Assert.Equal(2, Param(music.musicPlayer, "Area"));
         Assert.Equal(1, Param(music.musicPlayer, "ThreatLevel"));
         Assert.Equal(1, Param(music.musicPlayer, "Pause"));
         music.StopBattleMusic();
@@ -66,8 +68,11 @@ public class SoundAndVisualTests : GameTest
         Assert.Equal(0, Param(music.musicPlayer, "Pause"));
 
         music.PlayOtherMusicEvent(other);
+        music.TriggerOtherMusicEvent(other, "BarrierBreak", 1);
+        music.TriggerOtherMusicEvent(new GameObject("Silent"), "BarrierBreak", 1);
         Assert.False(music.musicPlayer.IsPlaying());
         Assert.True(other.GetComponent<StudioEventEmitter>().IsPlaying());
+        Assert.Equal(1, Param(other.GetComponent<StudioEventEmitter>(), "BarrierBreak"));
         music.StopOtherMusicEvent(other, false);
         Assert.False(other.activeSelf);
         music.WaitAndStartMainMusic(1f);
@@ -191,8 +196,13 @@ public class SoundAndVisualTests : GameTest
             cycle.nightProperties = new[] { null, new LightCycleBuffer { gradient = night }, new LightCycleBuffer() };
         });
         DayLightingSettings day = Lighting2D.DayLightingSettings;
+        int errors = 0;
+        Application.LogCallback log = (c, s, t) => errors++;
+        Application.logMessageReceived += log;
         cycle.SetTime(0.25f);
         Frame();
+        Application.logMessageReceived -= log;
+        Assert.Equal(0, errors);
         Assert.Equal(120, day.direction, 3);
         Assert.Equal(0.01f, day.height, 4);
         Assert.Equal(0, day.ShadowColor.a);
