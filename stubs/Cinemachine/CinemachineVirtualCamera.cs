@@ -39,28 +39,6 @@ namespace Cinemachine
             set { m_Follow = value; }
         }
 
-        /// <summary>Host-side: the virtual camera that drives the main camera now, or null.</summary>
-        public static CinemachineVirtualCamera Live
-        {
-            get
-            {
-                CinemachineVirtualCamera live = null;
-                foreach (CinemachineVirtualCamera vcam in Object.FindObjectsOfType<CinemachineVirtualCamera>())
-                {
-                    if (vcam == null || !vcam.isActiveAndEnabled)
-                    {
-                        continue;
-                    }
-                    if (live == null || vcam.m_Priority > live.m_Priority
-                        || (vcam.m_Priority == live.m_Priority && vcam.activatedAt > live.activatedAt))
-                    {
-                        live = vcam;
-                    }
-                }
-                return live;
-            }
-        }
-
         private void OnEnable()
         {
             activatedAt = ++activations;
@@ -68,7 +46,19 @@ namespace Cinemachine
 
         private static void PlaceMainCamera()
         {
-            CinemachineVirtualCamera live = Live;
+            CinemachineVirtualCamera live = null;
+            foreach (CinemachineVirtualCamera vcam in Object.FindObjectsOfType<CinemachineVirtualCamera>())
+            {
+                if (vcam == null || !vcam.isActiveAndEnabled)
+                {
+                    continue;
+                }
+                if (live == null || vcam.m_Priority > live.m_Priority
+                    || (vcam.m_Priority == live.m_Priority && vcam.activatedAt > live.activatedAt))
+                {
+                    live = vcam;
+                }
+            }
             Camera camera = Camera.main;
             if (live == null || camera == null)
             {

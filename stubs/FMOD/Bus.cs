@@ -14,11 +14,6 @@ namespace FMOD.Studio
             this.path = path;
         }
 
-        public bool isValid()
-        {
-            return path != null;
-        }
-
         public RESULT setVolume(float volume)
         {
             if (path == null)

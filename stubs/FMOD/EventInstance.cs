@@ -90,21 +90,13 @@ namespace FMOD.Studio
 
         public RESULT getParameterByName(string name, out float value)
         {
-            float finalValue;
-            return getParameterByName(name, out value, out finalValue);
-        }
-
-        public RESULT getParameterByName(string name, out float value, out float finalvalue)
-        {
             value = 0f;
-            finalvalue = 0f;
             EventStore.Instance instance = EventStore.Get(handle);
             if (instance == null)
             {
                 return RESULT.ERR_INVALID_HANDLE;
             }
             instance.parameters.TryGetValue(name, out value);
-            finalvalue = value;
             return RESULT.OK;
         }
 

@@ -4,7 +4,6 @@ namespace FMOD
     public enum RESULT
     {
         OK,
-        ERR_INVALID_HANDLE,
-        ERR_EVENT_NOTFOUND
+        ERR_INVALID_HANDLE
     }
 }

@@ -17,10 +17,5 @@ namespace FMODUnity
             reference.Path = path;
             return reference;
         }
-
-        public override string ToString()
-        {
-            return Path;
-        }
     }
 }

@@ -53,7 +53,7 @@ namespace FMODUnity
                 instance.stop(STOP_MODE.IMMEDIATE);
                 instance.release();
             }
-            instance = EventStore.Create(EventReference.Path, RuntimeManager.LengthOf(EventReference.Path, 0f));
+            instance = EventStore.Create(EventReference.Path, 0f);
             foreach (KeyValuePair<string, float> param in cachedParams)
             {
                 instance.setParameterByName(param.Key, param.Value);

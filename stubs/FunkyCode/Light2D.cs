@@ -9,7 +9,6 @@ namespace FunkyCode
         [System.Serializable]
         public class MeshMode
         {
-            public bool enable = false;
             [Range(0, 1)]
             public float alpha = 0.5f;
         }

@@ -73,7 +73,7 @@ namespace FunkyCode
                 if (!now.Contains(light))
                 {
                     touching.Remove(light);
-                    Send(new LightCollision2D(light, this, LightCollision2D.State.OnCollisionExit));
+                    Send(new LightCollision2D(light, LightCollision2D.State.OnCollisionExit));
                 }
             }
             foreach (Light2D light in now)
@@ -81,7 +81,7 @@ namespace FunkyCode
                 if (!touching.Contains(light))
                 {
                     touching.Add(light);
-                    Send(new LightCollision2D(light, this, LightCollision2D.State.OnCollisionEnter));
+                    Send(new LightCollision2D(light, LightCollision2D.State.OnCollisionEnter));
                 }
             }
         }

@@ -13,13 +13,11 @@ namespace FunkyCode.EventHandling
         }
 
         public Light2D light;
-        public LightCollider2D collider;
         public State state;
 
-        public LightCollision2D(Light2D light, LightCollider2D collider, State state)
+        public LightCollision2D(Light2D light, State state)
         {
             this.light = light;
-            this.collider = collider;
             this.state = state;
         }
     }

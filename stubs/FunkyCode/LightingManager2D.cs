@@ -8,7 +8,7 @@ namespace FunkyCode
     [System.Serializable]
     public class LightingCameras
     {
-        // Host-side: the camera entries (one main-camera entry by default).
+        // One main-camera entry by default.
         public List<Camera> list = new List<Camera> { null };
 
         public int Length

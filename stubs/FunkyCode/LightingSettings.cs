@@ -6,8 +6,6 @@ namespace FunkyCode.LightingSettings
     [System.Serializable]
     public class LightmapPreset
     {
-        public string name = "Default";
-
         /// <summary>Colour of the unlit parts of the scene.</summary>
         public Color darknessColor = new Color(0, 0, 0, 1);
     }

@@ -1,6 +1,4 @@
 // Stand-in for a member record of the Mailchimp Marketing API (the real service is not reachable here).
-using System.Collections.Generic;
-
 namespace Mailchimp
 {
     // Host-side: one member of a list as MailchimpServer keeps it, readable by the host and tests.
@@ -8,12 +6,10 @@ namespace Mailchimp
     {
         // Mailchimp's member id: the MD5 hash of the lowercase e-mail address.
         public string Id { get; internal set; }
-        public string ListId { get; internal set; }
         public string EmailAddress { get; internal set; }
         public string Status { get; internal set; }
         // merge_fields FNAME and LNAME.
         public string FirstName { get; internal set; }
         public string LastName { get; internal set; }
-        public IReadOnlyList<string> Tags { get; internal set; }
     }
 }

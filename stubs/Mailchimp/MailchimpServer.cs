@@ -36,7 +36,7 @@ namespace Mailchimp
         // Writes characters such as ' as they are rather than as \u escapes.
         private static readonly JsonSerializerOptions Plain = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-        private readonly HashSet<string> apiKeys;
+        private readonly string apiKey;
         private readonly Dictionary<string, List<MailchimpMember>> lists = new Dictionary<string, List<MailchimpMember>>();
         private readonly object gate = new object();
         private TcpListener listener;
@@ -44,34 +44,19 @@ namespace Mailchimp
         private Task acceptLoop;
         private RemoteCertificateValidationCallback installedCallback;
 
-        /// <summary>A server for one API key and one list; port 0 lets the system choose.</summary>
-        public MailchimpServer(string apiKey, string listId, int port = 0)
-            : this(new[] { apiKey }, new[] { listId }, port)
+        /// <summary>A server for one API key and one list (empty at first).</summary>
+        public MailchimpServer(string apiKey, string listId)
         {
-        }
-
-        /// <summary>A server accepting any of the API keys and serving each of the lists (empty at first).</summary>
-        public MailchimpServer(IEnumerable<string> apiKeys, IEnumerable<string> listIds, int port = 0)
-        {
-            this.apiKeys = new HashSet<string>(apiKeys, StringComparer.Ordinal);
-            foreach (string id in listIds)
-            {
-                lists[id] = new List<MailchimpMember>();
-            }
-            Port = port;
+            this.apiKey = apiKey;
+            lists[listId] = new List<MailchimpMember>();
             Certificate = CreateCertificate();
         }
 
-        /// <summary>The port on 127.0.0.1; the system's choice once Start has run with port 0.</summary>
+        /// <summary>The port on 127.0.0.1; the system's choice once Start has run.</summary>
         public int Port { get; private set; }
 
         /// <summary>The self-signed certificate the server presents (for 127.0.0.1 and localhost).</summary>
         public X509Certificate2 Certificate { get; }
-
-        public bool IsRunning
-        {
-            get { return listener != null; }
-        }
 
         /// <summary>The value for DemoSignupController.mailchimpDatacenter that points the game's URL here.</summary>
         public string Datacenter(string dc = "us12")
@@ -365,27 +350,13 @@ namespace Mailchimp
             }
 
             JsonObject mergeFields = sent["merge_fields"] as JsonObject;
-            var tags = new List<string>();
-            if (sent["tags"] is JsonArray sentTags)
-            {
-                foreach (JsonNode tag in sentTags)
-                {
-                    string name = Text(tag);
-                    if (!string.IsNullOrEmpty(name))
-                    {
-                        tags.Add(name);
-                    }
-                }
-            }
             var member = new MailchimpMember
             {
                 Id = MemberId(email),
-                ListId = listId,
                 EmailAddress = email,
                 Status = Text(sent["status"]) ?? "subscribed",
                 FirstName = Text(mergeFields?["FNAME"]) ?? "",
-                LastName = Text(mergeFields?["LNAME"]) ?? "",
-                Tags = tags.ToArray()
+                LastName = Text(mergeFields?["LNAME"]) ?? ""
             };
             lock (gate)
             {
@@ -398,19 +369,12 @@ namespace Mailchimp
             }
 
             status = 200;
-            var tagArray = new JsonArray();
-            foreach (string tag in member.Tags)
-            {
-                tagArray.Add(new JsonObject { ["name"] = tag });
-            }
             return new JsonObject
             {
                 ["id"] = member.Id,
                 ["email_address"] = member.EmailAddress,
                 ["status"] = member.Status,
                 ["merge_fields"] = new JsonObject { ["FNAME"] = member.FirstName, ["LNAME"] = member.LastName },
-                ["tags_count"] = member.Tags.Count,
-                ["tags"] = tagArray,
                 ["list_id"] = listId
             };
         }
@@ -433,7 +397,7 @@ namespace Mailchimp
             }
             // Any user name; the API key is the password.
             int colon = pair.IndexOf(':');
-            return colon >= 0 && apiKeys.Contains(pair.Substring(colon + 1));
+            return colon >= 0 && pair.Substring(colon + 1) == apiKey;
         }
 
         // "/3.0/lists/{id}/members", optionally under "/{dc}.api.mailchimp.com"; null for any other path.

@@ -13,30 +13,14 @@ namespace Pathfinding
         /// <summary>Spacing of the waypoints along the path, in world units.</summary>
         public float nodeSize = 1f;
 
-        private Path lastPath;
-
-        public Path GetCurrentPath()
-        {
-            return lastPath;
-        }
-
-        public bool IsDone()
-        {
-            return true;
-        }
-
         public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback = null)
         {
             Path path = new Path();
-            path.startPoint = start;
-            path.endPoint = end;
-            path.callback = callback;
 
             if (float.IsNaN(start.x + start.y + start.z + end.x + end.y + end.z)
                 || float.IsInfinity(start.x + start.y + start.z + end.x + end.y + end.z))
             {
                 path.error = true;
-                path.errorLog = "Start or end point is not a valid position";
             }
             else
             {
@@ -51,7 +35,6 @@ namespace Pathfinding
                 path.vectorPath.Add(end);
             }
 
-            lastPath = path;
             if (callback != null)
             {
                 callback(path);

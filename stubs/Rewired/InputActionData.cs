@@ -9,10 +9,8 @@ namespace Rewired
     /// <summary>One action read from ProjectSettings/InputActions.txt with its category and bindings.</summary>
     internal sealed class InputActionData
     {
-        public int id;
         public string name;
         public string category;
-        public bool isAxis;
         public ActionElementMap keyboard;
         public ActionElementMap mouse;
         public ActionElementMap joystick;
@@ -76,26 +74,24 @@ namespace Rewired
                     continue;
                 }
                 InputActionData action = new InputActionData();
-                action.id = actions.Count;
                 action.name = f[0].Trim();
                 action.category = f[1].Trim();
-                action.isAxis = f[2].Trim().Equals("Axis", StringComparison.OrdinalIgnoreCase);
-                action.action = new InputAction(action.id, action.name, action.category, action.isAxis ? InputActionType.Axis : InputActionType.Button);
+                action.action = new InputAction();
 
                 string key = f[3].Trim();
                 if (key.Length > 0)
                 {
-                    action.keyboard = MakeMap(action, ControllerType.Keyboard, IdFor(keyIds, key), key);
+                    action.keyboard = MakeMap(IdFor(keyIds, key), key);
                 }
                 string mouseElement = f[4].Trim();
                 if (mouseElement.Length > 0)
                 {
-                    action.mouse = MakeMap(action, ControllerType.Mouse, IdFor(mouseIds, mouseElement), mouseElement);
+                    action.mouse = MakeMap(IdFor(mouseIds, mouseElement), mouseElement);
                 }
                 string padId = f[5].Trim();
                 if (padId.Length > 0)
                 {
-                    action.joystick = MakeMap(action, ControllerType.Joystick, int.Parse(padId), f[6].Trim());
+                    action.joystick = MakeMap(int.Parse(padId), f[6].Trim());
                 }
                 actions.Add(action);
             }
@@ -113,12 +109,9 @@ namespace Rewired
             return id;
         }
 
-        private static ActionElementMap MakeMap(InputActionData action, ControllerType type, int elementId, string elementName)
+        private static ActionElementMap MakeMap(int elementId, string elementName)
         {
             ActionElementMap map = new ActionElementMap();
-            map.actionId = action.id;
-            map.actionName = action.name;
-            map.controllerType = type;
             map.elementIdentifierId = elementId;
             map.elementIdentifierName = elementName;
             return map;

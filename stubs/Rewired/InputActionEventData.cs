@@ -1,18 +1,7 @@
-// Stand-in for Rewired.InputActionEventData (Rewired not available here).
+// Stand-in for Rewired.InputActionEventData (Rewired not available here): the game's handlers read nothing from it.
 namespace Rewired
 {
-    /// <summary>What an input event delegate receives: which player, action and event fired it.</summary>
     public struct InputActionEventData
     {
-        public int playerId;
-        public int actionId;
-        public string actionName;
-        public InputActionEventType eventType;
-        public UpdateLoopType updateLoop;
-
-        public bool GetButtonDown()
-        {
-            return eventType == InputActionEventType.ButtonJustPressed;
-        }
     }
 }

@@ -38,7 +38,6 @@ namespace Rewired
         }
 
         private static readonly List<Press> pending = new List<Press>();
-        internal static readonly HashSet<string> downThisFrame = new HashSet<string>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static readonly List<Vibration> vibrations = new List<Vibration>();
 
@@ -94,7 +93,7 @@ namespace Rewired
         public static Joystick AttachJoystick(string name, Guid hardwareTypeGuid)
         {
             List<Joystick> joysticks = ReInput.controllers.joysticks;
-            Joystick joystick = new Joystick(joysticks.Count, name, hardwareTypeGuid);
+            Joystick joystick = new Joystick(name, hardwareTypeGuid);
             joysticks.Add(joystick);
             Input.joystickNames.Add(name);
             return joystick;
@@ -148,7 +147,6 @@ namespace Rewired
 
         private static void FirePending()
         {
-            downThisFrame.Clear();
             if (pending.Count == 0)
             {
                 return;
@@ -158,7 +156,6 @@ namespace Rewired
             Player player = ReInput.players.GetPlayer(0);
             foreach (Press press in presses)
             {
-                downThisFrame.Add(press.action.name);
                 player.FireButtonJustPressed(press.action);
             }
         }
@@ -166,7 +163,6 @@ namespace Rewired
         private static void Reset()
         {
             pending.Clear();
-            downThisFrame.Clear();
             axes.Clear();
             vibrations.Clear();
             DetachJoysticks();
@@ -175,7 +171,6 @@ namespace Rewired
             Player player = ReInput.players.GetPlayer(0);
             player.ClearEvents();
             player.controllers.maps.Clear();
-            player.controllers.hasKeyboard = true;
             player.controllers.hasMouse = true;
         }
     }

@@ -17,15 +17,11 @@ namespace Rewired
 
         private readonly List<EventEntry> events = new List<EventEntry>();
 
-        internal Player(int id, string name)
+        internal Player()
         {
-            this.id = id;
-            this.name = name;
             controllers = new ControllerHelper();
         }
 
-        public int id { get; private set; }
-        public string name { get; private set; }
         public ControllerHelper controllers { get; private set; }
 
         public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName)
@@ -70,36 +66,6 @@ namespace Rewired
             return InputSim.axes.TryGetValue(actionName, out value) ? value : 0f;
         }
 
-        /// <summary>True in the frame the action's button went down (while its category is enabled).</summary>
-        public bool GetButtonDown(string actionName)
-        {
-            InputActionData action = InputActionData.Find(actionName);
-            return action != null && controllers.maps.IsCategoryEnabled(action.category) && InputSim.downThisFrame.Contains(actionName);
-        }
-
-        /// <summary>Host presses are one-frame taps, so a button is held exactly in the frame it went down.</summary>
-        public bool GetButton(string actionName)
-        {
-            return GetButtonDown(actionName);
-        }
-
-        /// <summary>Vibrates every joystick of this player.</summary>
-        public void SetVibration(int motorIndex, float motorLevel, float duration)
-        {
-            foreach (Joystick joystick in controllers.Joysticks)
-            {
-                joystick.SetVibration(motorIndex, motorLevel, duration);
-            }
-        }
-
-        public void StopVibration()
-        {
-            foreach (Joystick joystick in controllers.Joysticks)
-            {
-                joystick.StopVibration();
-            }
-        }
-
         /// <summary>Runs the ButtonJustPressed delegates of a pressed action, from a snapshot of the list.</summary>
         internal void FireButtonJustPressed(InputActionData action)
         {
@@ -110,16 +76,10 @@ namespace Rewired
             List<EventEntry> snapshot = events.FindAll(e => e.actionName == action.name && e.eventType == InputActionEventType.ButtonJustPressed && e.updateLoop == UpdateLoopType.Update);
             foreach (EventEntry entry in snapshot)
             {
-                InputActionEventData data = new InputActionEventData();
-                data.playerId = id;
-                data.actionId = action.id;
-                data.actionName = action.name;
-                data.eventType = InputActionEventType.ButtonJustPressed;
-                data.updateLoop = UpdateLoopType.Update;
                 // As in Unity, a handler's exception is logged and the other handlers still run.
                 try
                 {
-                    entry.callback(data);
+                    entry.callback(new InputActionEventData());
                 }
                 catch (Exception e)
                 {
@@ -138,13 +98,10 @@ namespace Rewired
             internal ControllerHelper()
             {
                 maps = new MapHelper();
-                hasKeyboard = true;
                 hasMouse = true;
             }
 
             public MapHelper maps { get; private set; }
-
-            public bool hasKeyboard { get; set; }
 
             /// <summary>Whether the mouse feeds this player; while false, moving it does not make it the last active controller.</summary>
             public bool hasMouse { get; set; }

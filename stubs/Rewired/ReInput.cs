@@ -40,15 +40,10 @@ namespace Rewired
 
         public sealed class PlayerHelper
         {
-            private readonly Player player0 = new Player(0, "Player0");
+            private readonly Player player0 = new Player();
 
             internal PlayerHelper()
             {
-            }
-
-            public int playerCount
-            {
-                get { return 1; }
             }
 
             /// <summary>Only player 0 exists; other ids give null.</summary>

@@ -20,24 +20,14 @@ namespace TMPro
         public string text
         {
             get { return m_Text; }
-            set { Set(value, true); }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(string input, bool notify)
-        {
-            input = input ?? "";
-            if (m_Text == input)
+            set
             {
-                return;
-            }
-            m_Text = input;
-            if (notify)
-            {
+                string input = value ?? "";
+                if (m_Text == input)
+                {
+                    return;
+                }
+                m_Text = input;
                 onValueChanged.Invoke(input);
             }
         }

@@ -24,8 +24,6 @@ namespace TMPro
         [SerializeField] protected string m_text = "";
         [System.NonSerialized] private bool dirty;
         private string measuredText = "";
-        private Vector2 renderedSize;
-        private Vector2 renderedVisibleSize;
 
         public float fontSize = 36f;
         public FontStyles fontStyle = FontStyles.Normal;
@@ -72,19 +70,12 @@ namespace TMPro
         {
             dirty = false;
             measuredText = m_text;
-            renderedSize = Measure(false);
-            renderedVisibleSize = Measure(true);
         }
 
         /// <summary>Width and height of the text as of the last mesh update.</summary>
-        public Vector2 GetRenderedValues()
-        {
-            return renderedVisibleSize;
-        }
-
         public Vector2 GetRenderedValues(bool onlyVisibleCharacters)
         {
-            return onlyVisibleCharacters ? renderedVisibleSize : renderedSize;
+            return Measure(onlyVisibleCharacters);
         }
 
         /// <summary>How many units one point of font size takes.</summary>

@@ -5,11 +5,7 @@ namespace UnityEngine.Rendering
     {
         private VolumeProfile profileValue;
 
-        public bool isGlobal = true;
-        public float priority;
-        public float weight = 1f;
-
-        /// <summary>The volume's own profile; an empty one is made on first use when none is set.</summary>
+        /// <summary>The volume's own profile; an empty one is made on first use.</summary>
         public VolumeProfile profile
         {
             get
@@ -20,7 +16,6 @@ namespace UnityEngine.Rendering
                 }
                 return profileValue;
             }
-            set { profileValue = value; }
         }
     }
 }

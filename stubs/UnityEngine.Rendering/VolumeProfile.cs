@@ -23,28 +23,17 @@ namespace UnityEngine.Rendering
             return false;
         }
 
-        public bool Has<T>() where T : VolumeComponent
-        {
-            return TryGet(out T _);
-        }
-
-        /// <summary>Adds a new component of the type; overrides marks all its parameters overridden.</summary>
+        /// <summary>Adds a new component of the type (overrides has no effect without blending).</summary>
         public T Add<T>(bool overrides = false) where T : VolumeComponent
         {
-            if (Has<T>())
+            if (TryGet(out T _))
             {
                 throw new InvalidOperationException("Component already exists in the volume");
             }
             T component = ScriptableObject.CreateInstance<T>();
             component.name = typeof(T).Name;
-            component.SetAllOverridesTo(overrides);
             components.Add(component);
             return component;
-        }
-
-        public void Remove<T>() where T : VolumeComponent
-        {
-            components.RemoveAll(c => c is T);
         }
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    /// <summary>A value kept between minValue and maxValue; a change raises onValueChanged.</summary>
+    /// <summary>A value kept between 0 and 1; a change raises onValueChanged.</summary>
     public class Slider : Selectable
     {
         [System.Serializable]
@@ -11,56 +11,21 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField] private float m_MinValue = 0f;
-        [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] private float m_Value;
 
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value, true); }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value, true); }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value, true); }
-        }
-
         public float value
         {
             get { return m_Value; }
-            set { Set(value, true); }
-        }
-
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(float input, bool notify)
-        {
-            float clamped = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers)
+            set
             {
-                clamped = Mathf.Round(clamped);
-            }
-            if (m_Value == clamped)
-            {
-                return;
-            }
-            m_Value = clamped;
-            if (notify)
-            {
+                float clamped = Mathf.Clamp01(value);
+                if (m_Value == clamped)
+                {
+                    return;
+                }
+                m_Value = clamped;
                 onValueChanged.Invoke(clamped);
             }
         }

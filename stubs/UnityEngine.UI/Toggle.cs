@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.UI.Toggle (engine not available here).
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>An on/off switch; changing isOn raises onValueChanged, submitting flips it.</summary>
-    public class Toggle : Selectable, ISubmitHandler
+    /// <summary>An on/off switch; changing isOn raises onValueChanged.</summary>
+    public class Toggle : Selectable
     {
         [System.Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -19,32 +18,13 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return m_IsOn; }
-            set { Set(value, true); }
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
+            set
             {
-                return;
-            }
-            isOn = !isOn;
-        }
-
-        private void Set(bool value, bool notify)
-        {
-            if (m_IsOn == value)
-            {
-                return;
-            }
-            m_IsOn = value;
-            if (notify)
-            {
+                if (m_IsOn == value)
+                {
+                    return;
+                }
+                m_IsOn = value;
                 onValueChanged.Invoke(value);
             }
         }

@@ -1,23 +1,7 @@
-// Stand-in for UnityEngine.Video.VideoPlayer (engine not available here): playing state only, no video.
+// Stand-in for UnityEngine.Video.VideoPlayer (engine not available here): the game only imports the namespace.
 namespace UnityEngine.Video
 {
     public class VideoPlayer : Behaviour
     {
-        private bool playing;
-
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
-
-        public void Play()
-        {
-            playing = true;
-        }
-
-        public void Stop()
-        {
-            playing = false;
-        }
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (Object.IsNull(original))
             {
@@ -50,18 +50,9 @@ namespace UnityEngine
                 Transform src = sourceObject.transformComponent;
                 if (parent != null)
                 {
-                    if (position.HasValue || worldPositionStays)
-                    {
-                        World.SetParent(t, parent, false);
-                        t.position = position ?? src.position;
-                        t.rotation = rotation ?? src.rotation;
-                    }
-                    else
-                    {
-                        World.SetParent(t, parent, false);
-                    }
+                    World.SetParent(t, parent, false);
                 }
-                else
+                if (parent == null || position.HasValue)
                 {
                     t.position = position ?? src.position;
                     t.rotation = rotation ?? src.rotation;

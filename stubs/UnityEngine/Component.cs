@@ -59,29 +59,9 @@ namespace UnityEngine
             set { gameObject.tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return gameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            return gameObject.TryGetComponent(out component);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return gameObject.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>()
@@ -109,49 +89,14 @@ namespace UnityEngine
             return gameObject.GetComponentInParent<T>(false);
         }
 
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            return gameObject.GetComponentInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            gameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            gameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            gameObject.SendMessage(methodName, options);
-        }
-
         public void BroadcastMessage(string methodName)
         {
             gameObject.BroadcastMessage(methodName);
         }
 
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            gameObject.BroadcastMessage(methodName, parameter);
-        }
-
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             gameObject.BroadcastMessage(methodName, parameter, options);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            gameObject.BroadcastMessage(methodName, options);
         }
     }
 
@@ -195,22 +140,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Coroutines.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = Messages.CallCoroutineMethod(this, methodName, value);
-            if (routine == null)
-            {
-                return null;
-            }
-            return Coroutines.Start(this, routine, methodName);
+            return Coroutines.Start(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -219,58 +149,6 @@ namespace UnityEngine
             {
                 Coroutines.Stop(routine);
             }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (c.root == routine)
-                {
-                    Coroutines.Stop(c);
-                }
-            }
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (c.methodName == methodName)
-                {
-                    Coroutines.Stop(c);
-                }
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            Coroutines.StopAll(this);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            Coroutines.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Coroutines.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Coroutines.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Coroutines.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Coroutines.IsInvoking(this, methodName);
         }
 
         public static void print(object message)

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -24,8 +23,6 @@ namespace UnityEngine
         }
 
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal Wait wait;
@@ -71,7 +68,7 @@ namespace UnityEngine
             return keepWaiting;
         }
 
-        public virtual void Reset()
+        public void Reset()
         {
         }
     }
@@ -81,7 +78,7 @@ namespace UnityEngine
     {
         private double waitUntil = -1;
 
-        public float waitTime { get; set; }
+        private readonly float waitTime;
 
         public WaitForSecondsRealtime(float time)
         {
@@ -104,67 +101,22 @@ namespace UnityEngine
                 return false;
             }
         }
-
-        public override void Reset()
-        {
-            waitUntil = -1;
-        }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
-    // Host-side: runs coroutines and Invoke timers for the frame loop.
+    // Host-side: runs coroutines for the frame loop.
     internal static class Coroutines
     {
-        private sealed class Invocation
-        {
-            internal MonoBehaviour owner;
-            internal string methodName;
-            internal double due;
-            internal float repeatRate;
-        }
-
         // Frame times are floats, so a wait of 0.1 s over 0.02 s frames may land a hair short of its end.
         internal const double TimeTolerance = 1e-5;
 
         private static readonly List<Coroutine> running = new List<Coroutine>();
-        private static readonly List<Invocation> invocations = new List<Invocation>();
 
         internal static void Reset()
         {
             running.Clear();
-            invocations.Clear();
         }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -175,7 +127,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            Coroutine co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             owner.coroutines.Add(co);
             running.Add(co);
@@ -285,7 +237,7 @@ namespace UnityEngine
             }
         }
 
-        // After Update: yield null, WaitForSeconds, custom instructions, async operations; then Invoke timers.
+        // After Update: yield null, WaitForSeconds, custom instructions, async operations.
         internal static void ResumeFrame()
         {
             int frame = Time.frameCount;
@@ -302,31 +254,6 @@ namespace UnityEngine
                 {
                     co.wait = Coroutine.Wait.None;
                     Step(co);
-                }
-            }
-            foreach (Invocation inv in invocations.ToArray())
-            {
-                if (!invocations.Contains(inv) || Time.timeAsDouble < inv.due - TimeTolerance)
-                {
-                    continue;
-                }
-                if (Object.IsNull(inv.owner))
-                {
-                    invocations.Remove(inv);
-                    continue;
-                }
-                if (inv.repeatRate > 0f)
-                {
-                    inv.due += inv.repeatRate;
-                }
-                else
-                {
-                    invocations.Remove(inv);
-                }
-                MethodInfo m = Messages.FindParameterless(inv.owner.GetType(), inv.methodName);
-                if (m != null)
-                {
-                    Messages.Invoke(inv.owner, m, null);
                 }
             }
         }
@@ -353,26 +280,6 @@ namespace UnityEngine
                     Step(co);
                 }
             }
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float repeatRate)
-        {
-            if (Messages.FindParameterless(owner.GetType(), methodName) == null)
-            {
-                Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + methodName + " couldn't be called.");
-                return;
-            }
-            invocations.Add(new Invocation { owner = owner, methodName = methodName, due = Time.timeAsDouble + time, repeatRate = repeatRate });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
-        {
-            invocations.RemoveAll(i => i.owner == (object)owner && (methodName == null || i.methodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return invocations.Exists(i => i.owner == (object)owner && i.methodName == methodName);
         }
     }
 }

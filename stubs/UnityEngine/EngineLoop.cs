@@ -100,13 +100,6 @@ namespace UnityEngine
             }
             return go;
         }
-
-        // Host-side: calls a message method (any visibility, no parameter or one) on one component, as
-        // SendMessage does for a whole object. Answers whether the component had such a method.
-        public static bool SendMessageTo(Component target, string methodName, object value = null)
-        {
-            return Messages.SendToComponent(target, methodName, value);
-        }
     }
 
     // Host-side: a loaded scene's data (Scene is a handle to it).
@@ -115,16 +108,14 @@ namespace UnityEngine
         private static int nextHandle;
 
         internal readonly string name;
-        internal readonly int buildIndex;
         internal readonly int handle = ++nextHandle;
         internal readonly bool isAssets;
         internal bool isLoaded = true;
         internal readonly List<Transform> roots = new List<Transform>();
 
-        internal SceneData(string name, int buildIndex, bool isAssets = false)
+        internal SceneData(string name, bool isAssets = false)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
             this.isAssets = isAssets;
         }
     }
@@ -144,21 +135,19 @@ namespace UnityEngine
             internal MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy;
         }
 
-        internal static SceneData activeScene = new SceneData("", -1);
-        internal static SceneData dontDestroyScene = new SceneData("DontDestroyOnLoad", -1);
-        internal static SceneData assetScene = new SceneData("", -1, true);
+        internal static SceneData activeScene = new SceneData("");
+        internal static SceneData assetScene = new SceneData("", true);
         internal static readonly List<SceneData> loadedScenes = new List<SceneData> { activeScene };
         internal static int suspendDepth;
 
         private static readonly List<Component> allComponents = new List<Component>();
         private static readonly List<Component> pendingStart = new List<Component>();
         private static readonly List<Object> pendingDestroy = new List<Object>();
-        private static readonly List<KeyValuePair<Object, double>> timedDestroy = new List<KeyValuePair<Object, double>>();
         private static readonly Dictionary<Type, Lifecycle> lifecycles = new Dictionary<Type, Lifecycle>();
 
         internal static void Reset()
         {
-            List<SceneData> scenes = new List<SceneData>(loadedScenes) { dontDestroyScene, assetScene };
+            List<SceneData> scenes = new List<SceneData>(loadedScenes) { assetScene };
             foreach (SceneData scene in scenes)
             {
                 foreach (Transform root in scene.roots)
@@ -177,15 +166,13 @@ namespace UnityEngine
                 scene.roots.Clear();
                 scene.isLoaded = false;
             }
-            activeScene = new SceneData("", -1);
-            dontDestroyScene = new SceneData("DontDestroyOnLoad", -1);
-            assetScene = new SceneData("", -1, true);
+            activeScene = new SceneData("");
+            assetScene = new SceneData("", true);
             loadedScenes.Clear();
             loadedScenes.Add(activeScene);
             allComponents.Clear();
             pendingStart.Clear();
             pendingDestroy.Clear();
-            timedDestroy.Clear();
             suspendDepth = 0;
         }
 
@@ -290,11 +277,11 @@ namespace UnityEngine
             }
         }
 
-        // Every object of the loaded scenes and DontDestroyOnLoad, in hierarchy order.
+        // Every object of the loaded scenes, in hierarchy order.
         internal static List<GameObject> AllObjects(bool includeAssets)
         {
             List<GameObject> all = new List<GameObject>();
-            List<SceneData> scenes = new List<SceneData>(loadedScenes) { dontDestroyScene };
+            List<SceneData> scenes = new List<SceneData>(loadedScenes);
             if (includeAssets)
             {
                 scenes.Add(assetScene);
@@ -309,9 +296,9 @@ namespace UnityEngine
             return all;
         }
 
-        internal static Object FindObjectOfType(Type type, bool includeInactive)
+        internal static Object FindObjectOfType(Type type)
         {
-            List<Object> found = FindObjectsOfType(type, includeInactive, true);
+            List<Object> found = FindObjectsOfType(type, false, true);
             return found.Count > 0 ? found[0] : null;
         }
 
@@ -367,12 +354,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (go.GetComponent(require.m_Type0) == null)
                 {
-                    if (needed != null && go.GetComponent(needed) == null)
-                    {
-                        AddComponent(go, needed);
-                    }
+                    AddComponent(go, require.m_Type0);
                 }
             }
             Component c = (Component)Activator.CreateInstance(type, true);
@@ -531,32 +515,17 @@ namespace UnityEngine
 
         // ---- destruction ----
 
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
             if (Object.IsNull(obj))
             {
                 return;
             }
-            if (t > 0f)
-            {
-                timedDestroy.Add(new KeyValuePair<Object, double>(obj, Time.timeAsDouble + t));
-            }
-            else
-            {
-                pendingDestroy.Add(obj);
-            }
+            pendingDestroy.Add(obj);
         }
 
         internal static void ProcessDestroys()
         {
-            for (int i = timedDestroy.Count - 1; i >= 0; i--)
-            {
-                if (Time.timeAsDouble >= timedDestroy[i].Value - Coroutines.TimeTolerance)
-                {
-                    pendingDestroy.Add(timedDestroy[i].Key);
-                    timedDestroy.RemoveAt(i);
-                }
-            }
             while (pendingDestroy.Count > 0)
             {
                 Object[] batch = pendingDestroy.ToArray();
@@ -602,7 +571,6 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 Coroutines.StopAll(mb);
-                Coroutines.CancelInvoke(mb, null);
             }
             if (c.awoken)
             {
@@ -637,7 +605,6 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb)
                     {
                         Coroutines.StopAll(mb);
-                        Coroutines.CancelInvoke(mb, null);
                     }
                 }
             }
@@ -660,30 +627,6 @@ namespace UnityEngine
                     c.destroyed = true;
                 }
             }
-        }
-
-        internal static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject;
-            if (target is Component c)
-            {
-                go = c.owner;
-            }
-            if (Object.IsNull(go))
-            {
-                return;
-            }
-            if (go.transformComponent.parentTransform != null)
-            {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-                return;
-            }
-            if (go.sceneData == dontDestroyScene || go.sceneData.isAssets)
-            {
-                return;
-            }
-            go.sceneData.roots.Remove(go.transformComponent);
-            AddRoot(go, dontDestroyScene);
         }
 
         // Scene unload: every root of the scene is destroyed at once, with OnDisable and OnDestroy.

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.GameObject (engine not available here): components, tag, layer, active state, Find, messages.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -16,10 +15,6 @@ namespace UnityEngine
         internal bool destroying;
         private string tagName = "Untagged";
         private int layerIndex;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, Type.EmptyTypes)
         {
@@ -124,11 +119,6 @@ namespace UnityEngine
             }
         }
 
-        public Scene scene
-        {
-            get { return new Scene(transformComponent.root.owner.sceneData); }
-        }
-
         public void SetActive(bool value)
         {
             World.CheckAlive(this);
@@ -180,12 +170,6 @@ namespace UnityEngine
             return component != null;
         }
 
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = GetComponent(type);
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> found = new List<T>();
@@ -195,20 +179,6 @@ namespace UnityEngine
                 if (!c.destroyed && c is T t)
                 {
                     found.Add(t);
-                }
-            }
-            return found.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> found = new List<Component>();
-            World.CheckAlive(this);
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && type.IsInstanceOfType(c))
-                {
-                    found.Add(c);
                 }
             }
             return found.ToArray();
@@ -254,11 +224,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             World.CheckAlive(this);
@@ -286,11 +251,6 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return GetComponentInParent<T>(false);
-        }
-
         public T GetComponentInParent<T>(bool includeInactive)
         {
             World.CheckAlive(this);
@@ -311,37 +271,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            World.CheckAlive(this);
-            List<T> found = new List<T>();
-            for (Transform t = transformComponent; t != null; t = t.parentTransform)
-            {
-                if (!includeInactive && !t.owner.activeInHierarchy)
-                {
-                    continue;
-                }
-                foreach (Component c in t.owner.components)
-                {
-                    if (!c.destroyed && c is T item)
-                    {
-                        found.Add(item);
-                    }
-                }
-            }
-            return found.ToArray();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, SendMessageOptions options)
         {
             SendMessage(methodName, null, options);
@@ -360,16 +289,6 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName)
         {
             BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
         }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
@@ -444,11 +363,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

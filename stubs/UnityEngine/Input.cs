@@ -16,9 +16,7 @@ namespace UnityEngine
 
     public enum CursorLockMode
     {
-        None,
-        Locked,
-        Confined
+        None
     }
 
     public static class Cursor
@@ -33,29 +31,17 @@ namespace UnityEngine
         }
     }
 
+    // A fixed simulated 1920x1080 screen.
     public static class Screen
     {
-        private static int widthValue = 1920;
-        private static int heightValue = 1080;
-
         public static int width
         {
-            get { return widthValue; }
+            get { return 1920; }
         }
 
         public static int height
         {
-            get { return heightValue; }
-        }
-
-        public static bool fullScreen { get; set; }
-
-        // The host sets the simulated screen size here.
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            widthValue = width;
-            heightValue = height;
-            fullScreen = fullscreen;
+            get { return 1080; }
         }
     }
 }

@@ -9,12 +9,6 @@ namespace UnityEngine
     {
         private int mask;
 
-        public int value
-        {
-            get { return mask; }
-            set { mask = value; }
-        }
-
         public static implicit operator int(LayerMask m)
         {
             return m.mask;
@@ -38,12 +32,6 @@ namespace UnityEngine
                 }
             }
             return -1;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            string[] names = Names;
-            return layer >= 0 && layer < names.Length ? names[layer] : "";
         }
 
         public static int GetMask(params string[] layerNames)

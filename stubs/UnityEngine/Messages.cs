@@ -142,33 +142,5 @@ namespace UnityEngine
             }
             return result;
         }
-
-        // StartCoroutine(methodName): calls the named method (no parameter or one) and answers its IEnumerator.
-        internal static IEnumerator CallCoroutineMethod(MonoBehaviour mb, string methodName, object value)
-        {
-            foreach (MethodInfo m in Candidates(mb.GetType(), methodName))
-            {
-                if (!typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-                {
-                    continue;
-                }
-                int count = m.GetParameters().Length;
-                if (count == 0 || value == null || m.GetParameters()[0].ParameterType.IsInstanceOfType(value))
-                {
-                    object[] args = count == 0 ? null : new[] { value };
-                    try
-                    {
-                        return (IEnumerator)m.Invoke(mb, args);
-                    }
-                    catch (TargetInvocationException e)
-                    {
-                        Debug.LogException(e.InnerException ?? e);
-                        return null;
-                    }
-                }
-            }
-            Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-            return null;
-        }
     }
 }

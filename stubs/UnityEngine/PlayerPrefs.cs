@@ -38,14 +38,6 @@ namespace UnityEngine
             return Data.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            if (Data.Remove(key))
-            {
-                Save();
-            }
-        }
-
         public static void DeleteAll()
         {
             Data.Clear();

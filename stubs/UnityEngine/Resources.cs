@@ -6,24 +6,14 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        public static T Load<T>(string path) where T : Object
-        {
-            return (T)Load(path, typeof(T));
-        }
-
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         // A new object of the asked type named after the last part of the path, or null when no file is there.
-        public static Object Load(string path, Type systemTypeInstance)
+        public static T Load<T>(string path) where T : Object
         {
             if (string.IsNullOrEmpty(path) || !Exists(path))
             {
                 return null;
             }
-            Object asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
+            T asset = (T)Activator.CreateInstance(typeof(T), true);
             string[] parts = path.Split('/');
             asset.name = parts[parts.Length - 1];
             return asset;

@@ -30,8 +30,6 @@ namespace UnityEngine
             set { allowActivation = value; }
         }
 
-        public int priority { get; set; }
-
         public event Action<AsyncOperation> completed;
 
         internal void Complete()
@@ -47,8 +45,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
@@ -65,11 +62,6 @@ namespace UnityEngine.SceneManagement
             get { return data != null ? data.name : null; }
         }
 
-        public int buildIndex
-        {
-            get { return data != null ? data.buildIndex : -1; }
-        }
-
         public int handle
         {
             get { return data != null ? data.handle : 0; }
@@ -80,27 +72,9 @@ namespace UnityEngine.SceneManagement
             get { return data != null && data.isLoaded; }
         }
 
-        public int rootCount
-        {
-            get { return data != null ? data.roots.Count : 0; }
-        }
-
         public bool IsValid()
         {
             return data != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> roots = new List<GameObject>();
-            if (data != null)
-            {
-                foreach (Transform t in data.roots)
-                {
-                    roots.Add(t.owner);
-                }
-            }
-            return roots.ToArray();
         }
 
         public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
@@ -114,7 +88,6 @@ namespace UnityEngine.SceneManagement
         private sealed class Load
         {
             internal string name;
-            internal int buildIndex;
             internal AsyncOperation operation;
         }
 
@@ -129,16 +102,6 @@ namespace UnityEngine.SceneManagement
         public static void RegisterScene(string name, Action build)
         {
             builders[name] = build;
-        }
-
-        public static int sceneCount
-        {
-            get { return World.loadedScenes.Count; }
-        }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return SceneUtility.BuildList.Count; }
         }
 
         public static Scene GetActiveScene()
@@ -157,24 +120,9 @@ namespace UnityEngine.SceneManagement
             Request(null, sceneBuildIndex);
         }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            Request(sceneName, null);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            return RequestAsync(sceneName, null);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return RequestAsync(null, sceneBuildIndex);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            return RequestAsync(sceneName, null);
+            return RequestAsync(sceneName);
         }
 
         // Only scenes loaded beside others can be unloaded; the last loaded scene stays.
@@ -200,18 +148,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            foreach (SceneData s in World.loadedScenes)
-            {
-                if (s.name == sceneName)
-                {
-                    return UnloadSceneAsync(new Scene(s));
-                }
-            }
-            throw new ArgumentException("Scene to unload is invalid");
-        }
-
         private static Load Resolve(string name, int? index)
         {
             List<string> list = SceneUtility.BuildList;
@@ -223,14 +159,14 @@ namespace UnityEngine.SceneManagement
                     Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
                     return null;
                 }
-                return new Load { name = list[i], buildIndex = i };
+                return new Load { name = list[i] };
             }
             if (index.Value < 0 || index.Value >= list.Count)
             {
                 Debug.LogError("Scene with build index: " + index.Value + " couldn't be loaded because it has not been added to the build settings");
                 return null;
             }
-            return new Load { name = list[index.Value], buildIndex = index.Value };
+            return new Load { name = list[index.Value] };
         }
 
         private static void Request(string name, int? index)
@@ -242,9 +178,9 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        private static AsyncOperation RequestAsync(string name, int? index)
+        private static AsyncOperation RequestAsync(string name)
         {
-            Load load = Resolve(name, index);
+            Load load = Resolve(name, null);
             if (load == null)
             {
                 return null;
@@ -267,7 +203,7 @@ namespace UnityEngine.SceneManagement
             {
                 Load load = requested;
                 requested = null;
-                LoadNow(load.name, load.buildIndex);
+                LoadNow(load.name);
             }
         }
 
@@ -286,21 +222,21 @@ namespace UnityEngine.SceneManagement
                 else if (op.allowSceneActivation)
                 {
                     asyncLoads.Remove(load);
-                    LoadNow(load.name, load.buildIndex);
+                    LoadNow(load.name);
                     op.Complete();
                 }
             }
         }
 
-        // Single mode: every scene object not kept by DontDestroyOnLoad is destroyed, then the new scene is built.
-        private static void LoadNow(string name, int buildIndex)
+        // Single mode: every scene object is destroyed, then the new scene is built.
+        private static void LoadNow(string name)
         {
             foreach (SceneData old in World.loadedScenes.ToArray())
             {
                 World.UnloadScene(old);
                 sceneUnloaded?.Invoke(new Scene(old));
             }
-            SceneData scene = new SceneData(name, buildIndex);
+            SceneData scene = new SceneData(name);
             World.loadedScenes.Add(scene);
             World.activeScene = scene;
             Action build;
@@ -349,11 +285,6 @@ namespace UnityEngine.SceneManagement
             }
             string name = Path.GetFileNameWithoutExtension(scenePath.Replace('\\', '/'));
             return BuildList.IndexOf(name);
-        }
-
-        public static string GetScenePathByBuildIndex(int buildIndex)
-        {
-            return buildIndex >= 0 && buildIndex < BuildList.Count ? "Assets/Scenes/" + BuildList[buildIndex] + ".unity" : "";
         }
     }
 }

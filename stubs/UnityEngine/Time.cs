@@ -10,7 +10,7 @@ namespace UnityEngine
         private static float deltaTimeValue;
         private static float unscaledDeltaTimeValue;
         private static float timeScaleValue = 1f;
-        private static float fixedDeltaTimeValue = 0.02f;
+        private const float fixedDeltaTimeValue = 0.02f;
         private static int frameCountValue;
         private static bool inFixedStep;
 
@@ -35,20 +35,9 @@ namespace UnityEngine
             get { return unscaledDeltaTimeValue; }
         }
 
-        public static float unscaledTime
-        {
-            get { return (float)unscaledTimeValue; }
-        }
-
-        public static float fixedTime
-        {
-            get { return (float)fixedTimeValue; }
-        }
-
         public static float fixedDeltaTime
         {
             get { return fixedDeltaTimeValue; }
-            set { fixedDeltaTimeValue = value > 0.0001f ? value : 0.0001f; }
         }
 
         public static float timeScale
@@ -82,7 +71,6 @@ namespace UnityEngine
             deltaTimeValue = 0f;
             unscaledDeltaTimeValue = 0f;
             timeScaleValue = 1f;
-            fixedDeltaTimeValue = 0.02f;
             frameCountValue = 0;
             inFixedStep = false;
         }

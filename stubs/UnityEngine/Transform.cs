@@ -4,12 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World,
-        Self
-    }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform parentTransform;
@@ -120,47 +114,10 @@ namespace UnityEngine
             return World.Siblings(this).IndexOf(this);
         }
 
-        public void SetSiblingIndex(int index)
-        {
-            List<Transform> list = World.Siblings(this);
-            list.Remove(this);
-            if (index < 0)
-            {
-                index = 0;
-            }
-            if (index > list.Count)
-            {
-                index = list.Count;
-            }
-            list.Insert(index, this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public Vector3 localPosition
         {
             get { return localPositionValue; }
             set { localPositionValue = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return localRotationValue; }
-            set { localRotationValue = value; }
-        }
-
-        public Vector3 localScale
-        {
-            get { return localScaleValue; }
-            set { localScaleValue = value; }
         }
 
         public Vector3 position
@@ -175,32 +132,10 @@ namespace UnityEngine
             set { localRotationValue = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationValue.eulerAngles; }
-            set { localRotationValue = Quaternion.Euler(value); }
-        }
-
         // Scale of the object in the world, ignoring skew from rotated parents.
         public Vector3 lossyScale
         {
             get { return parentTransform != null ? Vector3.Scale(parentTransform.lossyScale, localScaleValue) : localScaleValue; }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
         }
 
         public Vector3 forward
@@ -212,11 +147,6 @@ namespace UnityEngine
         {
             Vector3 inParent = localPositionValue + localRotationValue * Vector3.Scale(localScaleValue, p);
             return parentTransform != null ? parentTransform.TransformPoint(inParent) : inParent;
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -231,44 +161,9 @@ namespace UnityEngine
             return b == 0f ? 0f : a / b;
         }
 
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
         public void LookAt(Transform target)
         {
             LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Transform target, Vector3 worldUp)
-        {
-            LookAt(target.position, worldUp);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
         }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
@@ -290,14 +185,10 @@ namespace UnityEngine
         }
     }
 
-    // Kept plain: anchoredPosition is the local x/y position, and rect is sized by sizeDelta (plus the
-    // parent's size between separated anchors) around the pivot.
+    // Kept plain: anchoredPosition is the local x/y position.
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta = Vector2.zero;
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         internal RectTransform()
         {
@@ -309,21 +200,6 @@ namespace UnityEngine
             set { localPositionValue = new Vector3(value.x, value.y, localPositionValue.z); }
         }
 
-        public Rect rect
-        {
-            get
-            {
-                Vector2 size = sizeDelta;
-                RectTransform parentRect = parentTransform as RectTransform;
-                if (parentRect != null && anchorMin != anchorMax)
-                {
-                    Vector2 parentSize = parentRect.rect.size;
-                    size += new Vector2(parentSize.x * (anchorMax.x - anchorMin.x), parentSize.y * (anchorMax.y - anchorMin.y));
-                }
-                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
-            }
-        }
-
         internal override void CopyPlacementFrom(Transform other)
         {
             base.CopyPlacementFrom(other);
@@ -331,9 +207,6 @@ namespace UnityEngine
             if (r != null)
             {
                 sizeDelta = r.sizeDelta;
-                anchorMin = r.anchorMin;
-                anchorMax = r.anchorMax;
-                pivot = r.pivot;
             }
         }
     }

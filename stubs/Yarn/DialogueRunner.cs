@@ -12,8 +12,8 @@ namespace Yarn.Unity
     /// <summary>
     /// Runs Yarn nodes: lines and options go to dialogueUI, which calls back when the player is
     /// done, so dialogue moves on inside the frame loop; commands go to AddCommandHandler handlers,
-    /// then to [YarnCommand] methods on the GameObject named by the command's first argument, then
-    /// to the UI's RunCommand; &lt;&lt;set&gt;&gt; and $variables go through variableStorage;
+    /// then to [YarnCommand] methods on the GameObject named by the command's first argument;
+    /// &lt;&lt;set&gt;&gt; and $variables go through variableStorage;
     /// expressions may call functions added with AddFunction.
     /// </summary>
     public class DialogueRunner : MonoBehaviour, IExpressionContext
@@ -33,7 +33,6 @@ namespace Yarn.Unity
 
         public StringUnityEvent onNodeStart = new StringUnityEvent();
         public StringUnityEvent onNodeComplete = new StringUnityEvent();
-        public UnityEvent onDialogueComplete = new UnityEvent();
 
         public bool IsDialogueRunning { get; private set; }
         public string CurrentNodeName { get; private set; }
@@ -127,20 +126,6 @@ namespace Yarn.Unity
                 return;
             }
             Continue(run);
-        }
-
-        /// <summary>
-        /// Ends the dialogue at once; the UI and onDialogueComplete hear of it.
-        /// </summary>
-        public void Stop()
-        {
-            if (!IsDialogueRunning)
-            {
-                return;
-            }
-            runVersion++;
-            waitVersion++;
-            FinishDialogue();
         }
 
         public IEnumerable<string> GetTagsForNode(string nodeName)
@@ -327,7 +312,6 @@ namespace Yarn.Unity
             {
                 dialogueUI.DialogueComplete();
             }
-            onDialogueComplete.Invoke();
         }
 
         // ------------------------------------------------------------------
@@ -349,32 +333,26 @@ namespace Yarn.Unity
                 return;
             }
 
-            if (DispatchCommandToGameObject(words))
-            {
-                return;
-            }
-
-            dialogueUI.RunCommand(commandText);
+            DispatchCommandToGameObject(words);
         }
 
         /// <summary>
         /// "name Target a b": calls the [YarnCommand("name")] method of a MonoBehaviour on the
         /// active GameObject named Target with ("a", "b") or with a single string[].
         /// </summary>
-        private bool DispatchCommandToGameObject(List<string> words)
+        private void DispatchCommandToGameObject(List<string> words)
         {
             if (words.Count < 2)
             {
-                return false;
+                return;
             }
             GameObject target = GameObject.Find(words[1]);
             if (target == null)
             {
-                return false;
+                return;
             }
 
             string[] arguments = words.GetRange(2, words.Count - 2).ToArray();
-            int found = 0;
             foreach (var behaviour in target.GetComponents<MonoBehaviour>())
             {
                 if (behaviour == null)
@@ -406,11 +384,9 @@ namespace Yarn.Unity
                         continue;
                     }
 
-                    found++;
                     method.Invoke(behaviour, values);
                 }
             }
-            return found > 0;
         }
 
         /// <summary>

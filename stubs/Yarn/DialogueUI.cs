@@ -22,15 +22,11 @@ namespace Yarn.Unity
         public float textSpeed = 0.025f;
         public List<Button> optionButtons = new List<Button>();
 
-        public UnityEvent onDialogueStart = new UnityEvent();
         public UnityEvent onDialogueEnd = new UnityEvent();
-        public UnityEvent onLineStart = new UnityEvent();
         public UnityEvent onLineFinishDisplaying = new UnityEvent();
         public DialogueRunner.StringUnityEvent onLineUpdate = new DialogueRunner.StringUnityEvent();
-        public UnityEvent onLineEnd = new UnityEvent();
         public UnityEvent onOptionsStart = new UnityEvent();
         public UnityEvent onOptionsEnd = new UnityEvent();
-        public DialogueRunner.StringUnityEvent onCommand = new DialogueRunner.StringUnityEvent();
 
         private bool userRequestedNextLine;
         private bool waitingForOptionSelection;
@@ -63,7 +59,6 @@ namespace Yarn.Unity
             {
                 dialogueContainer.SetActive(true);
             }
-            onDialogueStart.Invoke();
         }
 
         public override void RunLine(string text, Action onLineComplete)
@@ -76,7 +71,6 @@ namespace Yarn.Unity
         {
             userRequestedNextLine = false;
             CurrentLine = text;
-            onLineStart.Invoke();
 
             if (textSpeed > 0f)
             {
@@ -111,7 +105,6 @@ namespace Yarn.Unity
             // The handle is cleared before the callbacks, which may start the next line.
             lineCoroutine = null;
             CurrentLine = null;
-            onLineEnd.Invoke();
             onComplete();
         }
 
@@ -171,11 +164,6 @@ namespace Yarn.Unity
             var handler = currentOptionSelectionHandler;
             currentOptionSelectionHandler = null;
             handler?.Invoke(optionID);
-        }
-
-        public override void RunCommand(string commandText)
-        {
-            onCommand.Invoke(commandText);
         }
 
         public override void DialogueComplete()

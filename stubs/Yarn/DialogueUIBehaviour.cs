@@ -20,11 +20,6 @@ namespace Yarn.Unity
         /// <summary>Shows the options; calls onOptionSelected with the chosen index.</summary>
         public abstract void RunOptions(string[] options, Action<int> onOptionSelected);
 
-        /// <summary>A command no handler and no [YarnCommand] method took.</summary>
-        public virtual void RunCommand(string commandText)
-        {
-        }
-
         public virtual void DialogueComplete()
         {
         }

@@ -132,10 +132,5 @@ namespace Yarn
         {
             return AsString.GetHashCode();
         }
-
-        public override string ToString()
-        {
-            return string.Format("[Value: type={0}, value={1}]", type, AsString);
-        }
     }
 }

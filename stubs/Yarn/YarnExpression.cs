@@ -22,11 +22,9 @@ namespace Yarn
     internal sealed class YarnExpression
     {
         private readonly Func<IExpressionContext, Value> evaluate;
-        public readonly string Source;
 
-        private YarnExpression(string source, Func<IExpressionContext, Value> evaluate)
+        private YarnExpression(Func<IExpressionContext, Value> evaluate)
         {
-            Source = source;
             this.evaluate = evaluate;
         }
 
@@ -43,7 +41,7 @@ namespace Yarn
             {
                 throw new FormatException("Unexpected '" + parser.Peek + "' in expression: " + source);
             }
-            return new YarnExpression(source, root);
+            return new YarnExpression(root);
         }
 
         // ------------------------------------------------------------------

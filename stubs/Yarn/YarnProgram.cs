@@ -24,9 +24,6 @@ namespace Yarn.Unity
 
         internal readonly Dictionary<string, YarnNode> nodes = new Dictionary<string, YarnNode>();
 
-        // Host-side: the node titles in this program.
-        public IEnumerable<string> NodeNames { get { return nodes.Keys; } }
-
         // Host-side: parses Yarn text; a malformed script throws FormatException naming the line.
         public static YarnProgram FromText(string text, string name = "")
         {
@@ -35,19 +32,11 @@ namespace Yarn.Unity
             return program;
         }
 
-        // Host-side: reads one .yarn file; a relative path is taken from the program's folder
-        // (AppContext.BaseDirectory), e.g. "Dialogue/Clint.yarn".
-        public static YarnProgram FromFile(string path)
-        {
-            string full = Resolve(path);
-            return FromText(File.ReadAllText(full), Path.GetFileNameWithoutExtension(full));
-        }
-
-        // Host-side: reads every *.yarn file of a folder (sorted by name) into one program, e.g.
-        // YarnProgram.FromFolder("Dialogue") for the dialogue the game ships.
+        // Host-side: reads every *.yarn file of a folder (sorted by name) into one program; a
+        // relative path is taken from AppContext.BaseDirectory, e.g. FromFolder("Dialogue").
         public static YarnProgram FromFolder(string path)
         {
-            string full = Resolve(path);
+            string full = Path.IsPathRooted(path) ? path : Path.Combine(AppContext.BaseDirectory, path);
             var program = new YarnProgram { name = Path.GetFileName(full.TrimEnd('/', '\\')) };
             var files = Directory.GetFiles(full, "*.yarn");
             Array.Sort(files, StringComparer.Ordinal);
@@ -56,11 +45,6 @@ namespace Yarn.Unity
                 YarnParser.Parse(File.ReadAllText(file), Path.GetFileName(file), program);
             }
             return program;
-        }
-
-        private static string Resolve(string path)
-        {
-            return Path.IsPathRooted(path) ? path : Path.Combine(AppContext.BaseDirectory, path);
         }
     }
 

@@ -1,11 +1,9 @@
-// Stand-in for Cinemachine.PostFX.CinemachineVolumeSettings (Cinemachine not available here): holds a profile for its camera; nothing is rendered.
+// Stand-in for Cinemachine.PostFX.CinemachineVolumeSettings (Cinemachine not available here): the game only imports the namespace.
 using UnityEngine;
-using UnityEngine.Rendering;
 
 namespace Cinemachine.PostFX
 {
     public class CinemachineVolumeSettings : MonoBehaviour
     {
-        public VolumeProfile m_Profile;
     }
 }

@@ -8,11 +8,6 @@ namespace FunkyCode.Utilities
     {
         public Vector2[] points;
 
-        public Polygon2(int size)
-        {
-            points = new Vector2[size];
-        }
-
         public Polygon2(Vector2[] points)
         {
             this.points = points;

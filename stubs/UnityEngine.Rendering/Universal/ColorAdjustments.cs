@@ -3,8 +3,6 @@ namespace UnityEngine.Rendering.Universal
 {
     public sealed class ColorAdjustments : VolumeComponent
     {
-        public FloatParameter postExposure = new FloatParameter(0f);
-        public ColorParameter colorFilter = new ColorParameter(Color.white, true, false, true);
-        public ClampedFloatParameter saturation = new ClampedFloatParameter(0f, -100f, 100f);
+        public ColorParameter colorFilter = new ColorParameter(Color.white);
     }
 }

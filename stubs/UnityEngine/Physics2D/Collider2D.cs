@@ -16,22 +16,6 @@ namespace UnityEngine
             get { return GetComponentInParent<Rigidbody2D>(); }
         }
 
-        /// <summary>World-space axis-aligned box around the shape.</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                Shape2D shape = GetShape();
-                return new Bounds(new Vector3(shape.center.x, shape.center.y, transform.position.z),
-                    new Vector3(shape.extents.x * 2f, shape.extents.y * 2f, 0f));
-            }
-        }
-
-        public bool OverlapPoint(Vector2 point)
-        {
-            return GetShape().Contains(point);
-        }
-
         /// <summary>World-space shape for the physics step and queries.</summary>
         internal abstract Shape2D GetShape();
 

@@ -6,34 +6,22 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    /// <summary>
-    /// Plain 2D physics. Each fixed step (after FixedUpdate) bodies move, overlapping collider pairs
-    /// that have a Rigidbody2D on at least one side are found, solid pairs with a dynamic body are
-    /// pushed apart, and OnTriggerEnter2D/Stay2D/Exit2D(Collider2D) or
-    /// OnCollisionEnter2D/Stay2D/Exit2D(Collision2D) go to both objects (and to the body's object
-    /// when the collider sits on a child). When a collider is disabled or deactivated its pairs get
-    /// exit messages on the next step; a destroyed collider's pairs just end.
-    /// Project data: ProjectSettings/Physics2D.txt may hold a line "gravity x y"; without it the
-    /// engine default (0, -9.81) applies.
-    /// </summary>
+    // Messages also reach the body's object when the collider sits on a child. A disabled collider's
+    // pairs get exit messages on the next step; a destroyed one's just end. Gravity: a line
+    // "gravity x y" in ProjectSettings/Physics2D.txt, else the engine default (0, -9.81).
     public static class Physics2D
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static Vector2 gravity = ProjectGravity();
-        public static float defaultContactOffset = 0.01f;
-        public static bool queriesHitTriggers = true;
-        public static bool queriesStartInColliders = true;
+        private const float defaultContactOffset = 0.01f;
 
         private struct Contact
         {
             public Collider2D a;
             public Collider2D b;
             public bool trigger;
-            public Vector2 normal;   // from a towards b
-            public Vector2 point;
         }
 
         private sealed class PairComparer : IEqualityComparer<(Collider2D, Collider2D)>
@@ -74,26 +62,14 @@ namespace UnityEngine
             float bestDistance = float.PositiveInfinity;
             foreach (Collider2D collider in ActiveColliders())
             {
-                if ((layerMask & (1 << collider.gameObject.layer)) == 0 || (collider.isTrigger && !queriesHitTriggers))
+                if ((layerMask & (1 << collider.gameObject.layer)) == 0)
                 {
                     continue;
                 }
-                Shape2D shape = collider.GetShape();
-                if (!queriesStartInColliders && shape.Contains(origin))
-                {
-                    continue;
-                }
-                if (shape.Raycast(origin, dir, distance, out float hitDistance, out Vector2 normal) && hitDistance < bestDistance)
+                if (collider.GetShape().Raycast(origin, dir, distance, out float hitDistance) && hitDistance < bestDistance)
                 {
                     bestDistance = hitDistance;
-                    best = new RaycastHit2D
-                    {
-                        collider = collider,
-                        point = origin + dir * hitDistance,
-                        normal = normal,
-                        distance = hitDistance,
-                        fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : hitDistance / distance
-                    };
+                    best = new RaycastHit2D { collider = collider, point = origin + dir * hitDistance };
                 }
             }
             return best;
@@ -185,7 +161,7 @@ namespace UnityEngine
                     {
                         PushApart(ra, rb, aDynamic, bDynamic, normal, depth);
                     }
-                    current[(a, b)] = new Contact { a = a, b = b, trigger = trigger, normal = normal, point = sa.ClosestPoint(sb.center) };
+                    current[(a, b)] = new Contact { a = a, b = b, trigger = trigger };
                 }
             }
 
@@ -218,8 +194,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Deliver(contact.a, "OnCollision" + phase, MakeCollision(contact.a, contact.b, -contact.normal, contact.point));
-                    Deliver(contact.b, "OnCollision" + phase, MakeCollision(contact.b, contact.a, contact.normal, contact.point));
+                    Deliver(contact.a, "OnCollision" + phase, MakeCollision(contact.b));
+                    Deliver(contact.b, "OnCollision" + phase, MakeCollision(contact.a));
                 }
             }
         }
@@ -248,22 +224,9 @@ namespace UnityEngine
             }
         }
 
-        private static Collision2D MakeCollision(Collider2D self, Collider2D other, Vector2 normal, Vector2 point)
+        private static Collision2D MakeCollision(Collider2D other)
         {
-            Rigidbody2D selfBody = self != null ? self.attachedRigidbody : null;
-            Rigidbody2D otherBody = other != null ? other.attachedRigidbody : null;
-            Vector2 selfVelocity = selfBody != null ? selfBody.velocity : Vector2.zero;
-            Vector2 otherVelocity = otherBody != null ? otherBody.velocity : Vector2.zero;
-            Collision2D collision = new Collision2D
-            {
-                collider = other,
-                otherCollider = self,
-                rigidbody = otherBody,
-                otherRigidbody = selfBody,
-                relativeVelocity = otherVelocity - selfVelocity
-            };
-            collision.contactList = new[] { new ContactPoint2D { point = point, normal = normal, collider = other, otherCollider = self } };
-            return collision;
+            return new Collision2D { collider = other, rigidbody = other != null ? other.attachedRigidbody : null };
         }
 
         // Sends to the collider's object, and to its body's object when that is a parent.

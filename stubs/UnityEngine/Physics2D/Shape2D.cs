@@ -27,17 +27,6 @@ namespace UnityEngine
             return Mathf.Abs(point.x - center.x) <= extents.x && Mathf.Abs(point.y - center.y) <= extents.y;
         }
 
-        public Vector2 ClosestPoint(Vector2 point)
-        {
-            if (isCircle)
-            {
-                Vector2 d = point - center;
-                return d.sqrMagnitude > 1e-12f ? center + d.normalized * radius : center;
-            }
-            return new Vector2(Mathf.Clamp(point.x, center.x - extents.x, center.x + extents.x),
-                Mathf.Clamp(point.y, center.y - extents.y, center.y + extents.y));
-        }
-
         /// <summary>
         /// Depth of overlap (positive when the shapes overlap, negative for the gap between them)
         /// and the unit normal pointing from a towards b.
@@ -115,10 +104,9 @@ namespace UnityEngine
         /// Ray against the shape; a ray starting inside hits at distance 0, as queries that start
         /// in colliders do by default.
         /// </summary>
-        public bool Raycast(Vector2 origin, Vector2 direction, float maxDistance, out float distance, out Vector2 hitNormal)
+        public bool Raycast(Vector2 origin, Vector2 direction, float maxDistance, out float distance)
         {
             distance = 0f;
-            hitNormal = -direction;
             if (Contains(origin))
             {
                 return true;
@@ -139,12 +127,10 @@ namespace UnityEngine
                     return false;
                 }
                 distance = t;
-                hitNormal = (origin + direction * t - center).normalized;
                 return true;
             }
             float tMin = 0f;
             float tMax = maxDistance;
-            Vector2 normal = Vector2.zero;
             for (int axis = 0; axis < 2; axis++)
             {
                 float o = axis == 0 ? origin.x : origin.y;
@@ -170,7 +156,6 @@ namespace UnityEngine
                 if (t1 > tMin)
                 {
                     tMin = t1;
-                    normal = axis == 0 ? new Vector2(d > 0f ? -1f : 1f, 0f) : new Vector2(0f, d > 0f ? -1f : 1f);
                 }
                 tMax = Mathf.Min(tMax, t2);
                 if (tMin > tMax)
@@ -179,7 +164,6 @@ namespace UnityEngine
                 }
             }
             distance = tMin;
-            hitNormal = normal;
             return true;
         }
     }

@@ -8,8 +8,6 @@ namespace UnityEngine
     /// </summary>
     public class Camera : Behaviour
     {
-        private float aspectValue = -1f;
-
         public float orthographicSize = 5f;
 
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
@@ -30,24 +28,18 @@ namespace UnityEngine
 
         public int pixelWidth
         {
-            get { return Screen.width > 0 ? Screen.width : 1920; }
+            get { return Screen.width; }
         }
 
         public int pixelHeight
         {
-            get { return Screen.height > 0 ? Screen.height : 1080; }
+            get { return Screen.height; }
         }
 
-        /// <summary>Width over height; the screen's unless set.</summary>
+        /// <summary>Width over height of the screen.</summary>
         public float aspect
         {
-            get { return aspectValue > 0f ? aspectValue : (float)pixelWidth / pixelHeight; }
-            set { aspectValue = value; }
-        }
-
-        public void ResetAspect()
-        {
-            aspectValue = -1f;
+            get { return (float)pixelWidth / pixelHeight; }
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)

@@ -7,10 +7,6 @@ namespace UnityEngine
         private int[] trianglesValue = new int[0];
         private Vector2[] uvValue = new Vector2[0];
 
-        public Mesh()
-        {
-        }
-
         // Like the engine, getters and setters copy the arrays.
         public Vector3[] vertices
         {
@@ -28,11 +24,6 @@ namespace UnityEngine
         {
             get { return (Vector2[])uvValue.Clone(); }
             set { uvValue = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-
-        public int vertexCount
-        {
-            get { return verticesValue.Length; }
         }
     }
 }

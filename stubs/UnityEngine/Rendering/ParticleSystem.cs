@@ -14,10 +14,5 @@ namespace UnityEngine
         {
             playing = true;
         }
-
-        public void Stop()
-        {
-            playing = false;
-        }
     }
 }

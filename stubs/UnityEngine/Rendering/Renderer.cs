@@ -4,11 +4,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    /// <summary>
-    /// After each frame's LateUpdate a renderer counts as visible when it is enabled, its object is
-    /// active and its bounds meet the main camera's view; a change sends OnBecameVisible or
-    /// OnBecameInvisible to the renderer's object. Nothing is drawn.
-    /// </summary>
+    // Visibility is checked after each frame's LateUpdate; nothing is drawn.
     public class Renderer : Component
     {
         private static HashSet<Renderer> visibleLastFrame = new HashSet<Renderer>(ReferenceEqualityComparer.Instance);

@@ -33,20 +33,9 @@ namespace UnityEngine
             get { return textureValue; }
         }
 
-        public Rect rect
-        {
-            get { return rectValue; }
-        }
-
         public Rect textureRect
         {
             get { return rectValue; }
-        }
-
-        /// <summary>Pivot in pixels from the rect's bottom-left corner.</summary>
-        public Vector2 pivot
-        {
-            get { return pivotValue; }
         }
 
         public float pixelsPerUnit

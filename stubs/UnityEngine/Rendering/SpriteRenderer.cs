@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SpriteRenderer (engine not available here): sprite, colour, size and flips; nothing is drawn.
+// Stand-in for UnityEngine.SpriteRenderer (engine not available here): sprite, colour, size and flipX; nothing is drawn.
 namespace UnityEngine
 {
     public class SpriteRenderer : Renderer
@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public Color color = Color.white;
         public bool flipX;
-        public bool flipY;
 
         /// <summary>Drawn size in local units; assigning a sprite sets it to the sprite's size.</summary>
         public Vector2 size;
@@ -36,7 +35,7 @@ namespace UnityEngine
                 if (spriteValue != null)
                 {
                     Vector3 offset = spriteValue.bounds.center;
-                    center += new Vector3(offset.x * scale.x * (flipX ? -1f : 1f), offset.y * scale.y * (flipY ? -1f : 1f), 0f);
+                    center += new Vector3(offset.x * scale.x * (flipX ? -1f : 1f), offset.y * scale.y, 0f);
                 }
                 return new Bounds(center, new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), 0f));
             }
