@@ -118,37 +118,30 @@ namespace UnityEngine
         private Color EvaluateColor(float time)
         {
             GradientColorKey[] k = colorKeysValue;
-            if (time <= k[0].time)
-            {
-                return k[0].color;
-            }
-            for (int i = 1; i < k.Length; i++)
-            {
-                if (time <= k[i].time)
-                {
-                    float span = k[i].time - k[i - 1].time;
-                    return Color.Lerp(k[i - 1].color, k[i].color, span > 0f ? (time - k[i - 1].time) / span : 1f);
-                }
-            }
-            return k[k.Length - 1].color;
+            float t = Segment(System.Array.ConvertAll(k, key => key.time), time, out int i);
+            return Color.Lerp(k[i > 0 ? i - 1 : 0].color, k[i].color, t);
         }
 
         private float EvaluateAlpha(float time)
         {
             GradientAlphaKey[] k = alphaKeysValue;
-            if (time <= k[0].time)
+            float t = Segment(System.Array.ConvertAll(k, key => key.time), time, out int i);
+            return Mathf.Lerp(k[i > 0 ? i - 1 : 0].alpha, k[i].alpha, t);
+        }
+
+        // The key at or after time (clamped to the ends) and how far time lies from the key before it.
+        private static float Segment(float[] times, float time, out int i)
+        {
+            for (i = 0; i < times.Length; i++)
             {
-                return k[0].alpha;
-            }
-            for (int i = 1; i < k.Length; i++)
-            {
-                if (time <= k[i].time)
+                if (time <= times[i])
                 {
-                    float span = k[i].time - k[i - 1].time;
-                    return Mathf.Lerp(k[i - 1].alpha, k[i].alpha, span > 0f ? (time - k[i - 1].time) / span : 1f);
+                    float span = i > 0 ? times[i] - times[i - 1] : 0f;
+                    return span > 0f ? (time - times[i - 1]) / span : 1f;
                 }
             }
-            return k[k.Length - 1].alpha;
+            i = times.Length - 1;
+            return 1f;
         }
     }
 }
