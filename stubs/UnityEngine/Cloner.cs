@@ -169,7 +169,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (!engine && ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || !JsonUtility.IsSerializableType(f.FieldType)))
+                    if (!engine && ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || !IsSerializableType(f.FieldType)))
                     {
                         continue;
                     }
@@ -215,7 +215,7 @@ namespace UnityEngine
             {
                 return engine ? value : null;
             }
-            if (JsonUtility.IsSerializableType(type) && depth < 10)
+            if (IsSerializableType(type) && depth < 10)
             {
                 object copy = Create(type);
                 CopyFields(value, copy, map, depth + 1);
@@ -223,6 +223,34 @@ namespace UnityEngine
             }
             // Other class instances are shared (engine stand-ins only; game fields of such types are not copied).
             return value;
+        }
+
+        // Types Unity serializes: primitives, enums, strings, engine objects, one-level arrays and lists of
+        // these, and [Serializable] classes and structs.
+        private static bool IsSerializableType(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
+            {
+                return true;
+            }
+            if (t.IsArray)
+            {
+                return t.GetArrayRank() == 1 && IsSerializableElement(t.GetElementType());
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return IsSerializableElement(t.GetGenericArguments()[0]);
+            }
+            if (t.IsAbstract || t.IsInterface || t.IsGenericTypeDefinition || typeof(Delegate).IsAssignableFrom(t))
+            {
+                return false;
+            }
+            return t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == typeof(Object).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
+        }
+
+        private static bool IsSerializableElement(Type t)
+        {
+            return !t.IsArray && !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) && IsSerializableType(t);
         }
     }
 }
