@@ -33,11 +33,12 @@ public class DemoController : MonoBehaviour
             PlayerPrefs.SetFloat("AudioVolume", savedVolume);
         }
 
-        // Save files live under persistentDataPath, and the same three names are deleted in
+        // Save files live under persistentDataPath, and the same four names are deleted in
         // DeveloperScript.ResetGame.
         string inventoryPath = Application.persistentDataPath + "/inventory.dat";
         string completeTasksPath = Application.persistentDataPath + "/tasks-complete.dat";
         string currentTasksPath = Application.persistentDataPath + "/tasks-current.dat";
+        string friendsPath = Application.persistentDataPath + "/friends.dat";
         // check if the file exists first and then delete it if it does
         if (File.Exists(inventoryPath)) {
             File.Delete(inventoryPath);
@@ -47,6 +48,9 @@ public class DemoController : MonoBehaviour
         }
         if (File.Exists(currentTasksPath)) {
             File.Delete(currentTasksPath);
+        }
+        if (File.Exists(friendsPath)) {
+            File.Delete(friendsPath);
         }
         
     }

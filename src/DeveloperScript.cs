@@ -33,6 +33,7 @@ public class DeveloperScript : MonoBehaviour
         string inventoryPath = Application.persistentDataPath + "/inventory.dat";
         string completeTasksPath = Application.persistentDataPath + "/tasks-complete.dat";
         string currentTasksPath = Application.persistentDataPath + "/tasks-current.dat";
+        string friendsPath = Application.persistentDataPath + "/friends.dat";
         // check if the file exists first and then delete it if it does
         if (File.Exists(inventoryPath)) {
             File.Delete(inventoryPath);
@@ -42,6 +43,9 @@ public class DeveloperScript : MonoBehaviour
         }
         if (File.Exists(currentTasksPath)) {
             File.Delete(currentTasksPath);
+        }
+        if (File.Exists(friendsPath)) {
+            File.Delete(friendsPath);
         }
 
         // now delete all playerpref variables

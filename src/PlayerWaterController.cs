@@ -123,7 +123,7 @@ public class PlayerWaterController : MonoBehaviour
             int i = 0;
 			// Every whole unit of water shows a full drop; with 2.3 water, drops 0 and 1 are full,
 			// drop 2 is 0.3 full and the rest are empty.
-			for (; i + 1 <= currentWater; i ++)
+			for (; i + 1 <= currentWater && i < waterDisplay.Count; i ++)
             {
 				waterDisplay[i].transform.GetChild(0).gameObject.GetComponent<Image>().fillAmount = 1;
 			}

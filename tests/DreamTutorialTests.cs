@@ -39,6 +39,21 @@ public class DreamTutorialTests : GameTest
             ui.textSpeed = 0;
             runner.startAutomatically = false;
             runner.yarnScripts = new[] { YarnProgram.FromText("title: Dream\n---\nL1\nL2\nL3\nL4\nL5\nL6\n===\n") };
+            // Luna starts before the tutorial, so the water it sets stays infinite through the dream.
+            GameObject g = new GameObject("Luna", typeof(Rigidbody2D), typeof(Animator), typeof(CharacterAnimator));
+            SetField(g.GetComponent<CharacterAnimator>(), "deathAnim", "Die");
+            PlayerFighter f = g.AddComponent<PlayerFighter>();
+            SetField(f, "health", 5f);
+            PlayerWaterController w = g.AddComponent<PlayerWaterController>();
+            f.heartPF = w.waterDropPF = Icon();
+            f.healthDisplayStartPoint = w.waterDisplayStartPoint = Make<RectTransform>("Hud");
+            w.waterContainerIcon = Icon();
+            f.crossHairs = new GameObject("Crosshairs").transform;
+            f.luna = g.transform;
+            f.spriteRenderer = g.AddComponent<SpriteRenderer>();
+            f.throwItemNames = new[] { "waterball" };
+            f.throwItemPrefabs = new[] { EngineLoop.NewPrefab("Ball", typeof(Rigidbody2D), typeof(Throwable)) };
+            SetField(f.throwItemPrefabs[0].GetComponent<Throwable>(), "itemName", "waterball");
             t = Make<DreamTutorial>("Tutorial");
             t.waitTime = 1;
             t.dialogue_CustomUtils = runner.gameObject.AddComponent<Dialogue_CustomUtils>();
@@ -54,25 +69,14 @@ public class DreamTutorialTests : GameTest
             v.profile.Add<ColorAdjustments>(true);
             t.colorAdjustmentController = v.gameObject.AddComponent<ColorAdjustmentController>();
 
-            GameObject g = new GameObject("Luna", typeof(Rigidbody2D), typeof(Animator), typeof(CharacterAnimator));
             t.playerController = g.AddComponent<PlayerController>();
             t.lunaPos = g.transform;
             t.lunaAnim = g.GetComponent<CharacterAnimator>();
-            SetField(t.lunaAnim, "deathAnim", "Die");
-            PlayerFighter f = g.AddComponent<PlayerFighter>();
-            SetField(f, "health", 5f);
-            PlayerWaterController w = g.AddComponent<PlayerWaterController>();
-            f.heartPF = w.waterDropPF = Icon();
-            f.healthDisplayStartPoint = w.waterDisplayStartPoint = Make<RectTransform>("Hud");
-            w.waterContainerIcon = Icon();
-            f.crossHairs = new GameObject("Crosshairs").transform;
-            f.luna = g.transform;
-            f.spriteRenderer = g.AddComponent<SpriteRenderer>();
-            f.throwItemNames = new[] { "waterball" };
-            f.throwItemPrefabs = new[] { EngineLoop.NewPrefab("Ball", typeof(Rigidbody2D), typeof(Throwable)) };
-            SetField(f.throwItemPrefabs[0].GetComponent<Throwable>(), "itemName", "waterball");
         });
         Frame();
+        int exceptions = 0;
+        Application.LogCallback log = (c, s, type) => { if (type == LogType.Exception) exceptions++; };
+        Application.logMessageReceived += log;
         ui.GetComponent<DialogueRunner>().StartDialogue("Dream");
         Animator anim = t.lunaAnim.GetComponent<Animator>();
         Assert.False(InputSim.IsCategoryEnabled("Dialogue"));
@@ -112,5 +116,7 @@ public class DreamTutorialTests : GameTest
         Assert.Null(PlayerPrefs.GetString("SceneToLoad", null));
         Run(1f);
         Assert.Equal("GameScene1", PlayerPrefs.GetString("SceneToLoad"));
+        Application.logMessageReceived -= log;
+        Assert.Equal(0, exceptions);
     }
 }
