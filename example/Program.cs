@@ -149,6 +149,10 @@ static class Program
             Console.WriteLine("luna: at (" + Show(at.x, "0.0") + ", " + Show(at.y, "0.0") + "), health " + Show(luna.Health, "0.#")
                 + "/" + luna.MaxHealth + ", water " + Show(water.GetCurrentWaterPercent() * 100, "0") + "%");
         }
+        foreach (EnemyController enemy in UnityEngine.Object.FindObjectsOfType<EnemyController>())
+        {
+            Console.WriteLine(enemy.name.ToLowerInvariant() + ": health " + Show(enemy.Health, "0.#") + "/" + enemy.maxHealth);
+        }
         if (Inventory.PlayerInventory != null)
         {
             List<string> items = new List<string>();
@@ -229,7 +233,7 @@ static class Program
         Console.WriteLine("  click <Name>        click the button of that name");
         Console.WriteLine("  move <x> <y> <sec>  walk Luna in direction (x, y) for sec seconds");
         Console.WriteLine("  wait <sec>          let the game run");
-        Console.WriteLine("  state               scene, Luna, inventory, tasks and open dialogue");
+        Console.WriteLine("  state               scene, Luna, the bee, inventory, tasks and open dialogue");
         Console.WriteLine("  quit");
     }
 }

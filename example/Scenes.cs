@@ -74,7 +74,8 @@ static class Scenes
     // ------------------------------------------------------------------
     // GameScene1: a playable slice of the first world
     // Luna starts at (0, 0); a crystal lies at (3, 0), two more further off; the river runs
-    // along y = -6 with its bank at y = -3.7; Clint waits off screen at (14, 0); a bee at (-9, 4).
+    // along y = -6 with its bank at y = -3.7; Clint waits off screen at (14, 0); a bee hovers at
+    // (8, 2.5), above the way to him.
     // ------------------------------------------------------------------
     static void GameScene1()
     {
@@ -154,6 +155,8 @@ static class Scenes
         item.soundOnCollect = "CollectItem";
         GameObject thrown = EngineLoop.NewPrefab("ThrownCrystal", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(Throwable));
         thrown.GetComponent<CircleCollider2D>().isTrigger = true;
+        // Light, so PlayerFighter's one-step throw force of 10 sends it at 10 units a second
+        thrown.GetComponent<Rigidbody2D>().mass = 0.02f;
         Set(thrown.GetComponent<Throwable>(), "itemName", "crystal");
         Set(thrown.GetComponent<Throwable>(), "collectiblePf", crystal);
 
@@ -223,10 +226,13 @@ static class Scenes
         Trigger(bank, 0, -3.7f, 60, 0.6f);
         bank.GetComponent<StorypointOnTrigger>().storypoint = "WaterMonologue";
 
-        GameObject bee = Go("Bee", null, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(EnemyController));
-        bee.tag = "Enemy";
-        bee.layer = LayerMask.NameToLayer("Hittable");
-        bee.transform.position = new Vector3(-9, 4, 0);
+        GameObject bee = Go("Bee", null, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(EnemyController));
+        bee.transform.position = new Vector3(8, 2.5f, 0);
+        // Slaps and throws reach the bee's health through its hitbox
+        GameObject hitbox = Go("Hitbox", bee.transform, typeof(CircleCollider2D), typeof(HitParent));
+        hitbox.tag = "Enemy";
+        hitbox.layer = LayerMask.NameToLayer("Hittable");
+        hitbox.GetComponent<HitParent>().hitParent = true;
         bee.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         EnemyController enemy = bee.GetComponent<EnemyController>();
         enemy.spriteRenderer = bee.GetComponent<SpriteRenderer>();

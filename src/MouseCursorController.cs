@@ -72,15 +72,17 @@ public class MouseCursorController : MonoBehaviour
         }
     }
 
-    // The mouse feeds player 0's input again
+    // "Mouse controls" are the controls kept on the mouse while the mouse option is off: the mouse
+    // is held away from player 0, so it neither aims, clicks nor names buttons in placeholders.
+    // Settings enables them when the mouse option turns off
     public void EnableMouseControls()
     {
-        player.controllers.hasMouse = true;
+        player.controllers.hasMouse = false;
     }
 
-    // The mouse no longer feeds player 0's input
+    // Lifts the controls when the mouse option turns on: the mouse feeds player 0's input
     public void DisableMouseControls()
     {
-        player.controllers.hasMouse = false;
+        player.controllers.hasMouse = true;
     }
 }

@@ -82,6 +82,8 @@ public class PlayerCharacter : MonoBehaviour
             return false;
         }
 
+        // The story may have turned the Dialogue map off, and the talk goes on with ContinueDialogue
+        DynamicInputController.InputController.EnableDisableInput(InputMap.Dialogue, true);
         dialogueRunner.StartDialogue(npc.talkToNode);
         return true;
     }

@@ -30,11 +30,11 @@ public class UIInteraction : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (DynamicInputController.InputController != null)
-        {
-            DynamicInputController.InputController.RemoveEventFromInput("TogglePauseScreen", OnTogglePauseScreen);
-            DynamicInputController.InputController.RemoveEventFromInput("CloseMenus", OnCloseMenus);
-        }
+        // Rewired outlives the scene, and the input controller may be destroyed before this, so
+        // the handlers are removed from the player itself
+        Player player = ReInput.players.GetPlayer(0);
+        player.RemoveInputEventDelegate(OnTogglePauseScreen);
+        player.RemoveInputEventDelegate(OnCloseMenus);
     }
 
     public void OnTogglePauseScreen(InputActionEventData data)

@@ -114,6 +114,8 @@ public class DialogueTests : GameTest
         Assert.True(utils.dialogueAlert.activeSelf);
         Assert.Equal(clint.transform.Find("DialogueAlert_Transform"), utils.dialogueAlert.transform.parent);
 
+        // The story may leave the Dialogue map off; a talk started by Interact still continues
+        DynamicInputController.InputController.EnableDisableInput(InputMap.Dialogue, false);
         Press("Interact");
         Assert.Equal("Clint.Saved", runner.CurrentNodeName);
         Assert.Equal("You chased off those bees! Thank you!", master.text.Trim());

@@ -68,9 +68,10 @@ public class InputAndMenuTests : GameTest
         GameObject pause = null, settings = null;
         AlertDisplay alerts = null;
         MouseCursorController mouse = null;
+        DynamicInputController input = null;
         Build(() =>
         {
-            Make<DynamicInputController>("Input");
+            input = Make<DynamicInputController>("Input");
             Make<PlayerTasks>("Tasks");
             alerts = Make<AlertDisplay>("Alerts");
             alerts.alertText = Make<TextMeshProUGUI>("Text", alerts.transform);
@@ -113,6 +114,18 @@ public class InputAndMenuTests : GameTest
         Assert.Null(events.currentSelectedGameObject);
         Run(3.1f);
         Assert.False(alerts.alertText.gameObject.activeSelf);
+
+        // A scene unload may destroy the input controller first; the menus must not answer after it
+        int warnings = 0;
+        Application.LogCallback log = (c, st, type) => { if (type == LogType.Warning) warnings++; };
+        Application.logMessageReceived += log;
+        UnityEngine.Object.Destroy(input.gameObject);
+        UnityEngine.Object.Destroy(ui.gameObject);
+        UnityEngine.Object.Destroy(pause);
+        Frame();
+        Press("TogglePauseScreen");
+        Application.logMessageReceived -= log;
+        Assert.Equal(0, warnings);
     }
 
     [Fact]

@@ -23,7 +23,7 @@ public class MenuAndSaveTests : GameTest, IDisposable
         base.Dispose();
     }
 
-    static readonly string[] saveFiles = { "inventory.dat", "tasks-complete.dat", "tasks-current.dat" };
+    static readonly string[] saveFiles = { "inventory.dat", "tasks-complete.dat", "tasks-current.dat", "friends.dat" };
 
     void WriteSaves()
     {
@@ -183,8 +183,10 @@ public class MenuAndSaveTests : GameTest, IDisposable
         PlayerPrefs.SetInt("AutoLockOn", 1);
         PlayerPrefs.SetInt("UsingController", 1);
         Settings s = null;
+        DynamicInputController input = null;
         Build(() =>
         {
+            input = Make<DynamicInputController>("Input");
             Make<MouseCursorController>("Cursor");
             s = Make<Settings>("Settings");
             s.volumeSlider = Make<Slider>("Volume");
@@ -203,6 +205,13 @@ public class MenuAndSaveTests : GameTest, IDisposable
         Assert.True(s.controllerToggle.isOn && s.IsUsingController());
         Assert.False(s.mouseToggle.isOn || s.mouseToggle.interactable || s.IsUsingMouse());
         Assert.Equal(0, PlayerPrefs.GetInt("UsingMouse"));
+        // With the mouse option off, the mouse neither clicks nor names buttons for player 0
+        int clicks = 0;
+        input.AddEventToInput("MouseInteract", d => clicks++);
+        InputSim.PressAction("MouseInteract");
+        InputSim.MoveMouse(Vector2.zero);
+        Frame();
+        Assert.Equal("Space", input.processDialogueTextForInputButtons("[ContinueDialogue]"));
         Assert.True(Cursor.visible);
         Run(2.1f);
         Assert.False(Cursor.visible);
@@ -213,6 +222,11 @@ public class MenuAndSaveTests : GameTest, IDisposable
         s.mouseToggle.isOn = true;
         Assert.True(Cursor.visible);
         Assert.Equal(1, PlayerPrefs.GetInt("UsingMouse"));
+        InputSim.PressAction("MouseInteract");
+        InputSim.MoveMouse(Vector2.zero);
+        Frame();
+        Assert.Equal(1, clicks);
+        Assert.Equal("Left Mouse Button", input.processDialogueTextForInputButtons("[ContinueDialogue]"));
         s.autoLockToggle.isOn = false;
         Assert.Equal(0, PlayerPrefs.GetInt("AutoLockOn"));
         s.volumeSlider.value = 0.8f;

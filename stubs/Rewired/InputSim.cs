@@ -48,7 +48,8 @@ namespace Rewired
             EngineLoop.OnReset += Reset;
         }
 
-        /// <summary>Host-side: presses an action on the keyboard (or the mouse when only the mouse is bound to it); fires next frame.</summary>
+        /// <summary>Host-side: presses an action on the keyboard (or the mouse when only the mouse is bound to it); fires next frame.
+        /// A mouse press does not reach player 0 while the mouse does not feed it.</summary>
         public static void PressAction(string actionName)
         {
             InputActionData action = Require(actionName);
@@ -56,6 +57,10 @@ namespace Rewired
             Controller source = controllers.Keyboard;
             if (action.keyboard == null && action.mouse != null)
             {
+                if (!ReInput.players.GetPlayer(0).controllers.hasMouse)
+                {
+                    return;
+                }
                 source = controllers.Mouse;
             }
             Queue(action, source);

@@ -126,10 +126,11 @@ namespace Rewired
                 get { return ReInput.controllers.joystickCount; }
             }
 
-            /// <summary>The controller last used, or null when none has been used yet.</summary>
+            /// <summary>The controller last used, or null when none has been used yet or it was the mouse while the mouse does not feed this player.</summary>
             public Controller GetLastActiveController()
             {
-                return ReInput.controllers.GetLastActiveController();
+                Controller last = ReInput.controllers.GetLastActiveController();
+                return last is Mouse && !hasMouse ? null : last;
             }
 
             public sealed class MapHelper
