@@ -80,7 +80,7 @@ public class AllyAttacker : MonoBehaviour
                 targetHealth.adjustHealth(-attackDamage);
             }
             //if the health controller is on the parent gameobject the above query will not work, so we should check the parent gameobject
-            IHealthController directChildHealth = target.transform.parent.gameObject.GetComponent<IHealthController>();
+            IHealthController directChildHealth = target.transform.parent != null ? target.transform.parent.gameObject.GetComponent<IHealthController>() : null;
             if (directChildHealth != null)
             {
                 directChildHealth.adjustHealth(-attackDamage);
@@ -92,7 +92,7 @@ public class AllyAttacker : MonoBehaviour
             {
                 enemyController.GetHit(attackDamage);
             }
-            IHittable directChildController = target.transform.parent.gameObject.GetComponent<IHittable>();
+            IHittable directChildController = target.transform.parent != null ? target.transform.parent.gameObject.GetComponent<IHittable>() : null;
             if (directChildController != null)
             {
                 directChildController.GetHit(attackDamage);
@@ -124,9 +124,9 @@ public class AllyAttacker : MonoBehaviour
     {
         currentlyAttacking = true;
         bool hasAttacked = false;
-        // The loop ends when the target is deactivated or one hit succeeds, and waits one interval
-        // before each try.
-        while (target.activeSelf && !hasAttacked) //coroutine stops if the target goes away or it hits an attack
+        // The loop ends when the target is destroyed, cleared or deactivated, or one hit succeeds,
+        // and waits one interval before each try.
+        while (target != null && target.activeSelf && !hasAttacked) //coroutine stops if the target goes away or it hits an attack
         {
             yield return new WaitForSeconds(timeBetweenAttacks);
             if (AttackOnce())

@@ -425,12 +425,12 @@ public class Dialogue_CustomUtils : MonoBehaviour
                 // New associated dialogue bubble
                 GameObject targetGameObject = GameObject.Find(targetCharacter);
                 // GameObject.Find needs the speaker object to be active and named exactly like the
-                // prefix; if it is not found, this throws.
-                Transform dialogueHolderTransform = targetGameObject.transform.Find("DialogueBubble_Transform");
+                // prefix; if it is not found, the bubble stays where it is.
+                Transform dialogueHolderTransform = targetGameObject != null ? targetGameObject.transform.Find("DialogueBubble_Transform") : null;
                 GameObject dialogueHolder = dialogueHolderTransform != null ? dialogueHolderTransform.gameObject : null;
 
                 // Record what char is speaking so the animator can be reset after dialogue
-                CharacterAnimator charAnim = targetGameObject.GetComponent<CharacterAnimator>();
+                CharacterAnimator charAnim = targetGameObject != null ? targetGameObject.GetComponent<CharacterAnimator>() : null;
                 if (charAnim != null)
                 {
                     // The same character can be added more than once; resetCharactersAfterDialogue

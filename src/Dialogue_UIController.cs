@@ -44,7 +44,7 @@ public class Dialogue_UIController : MonoBehaviour
         //this will eventually be to toggle the dialogue box off after you are done speaking
         if(i > 7)
         {
-            i = 0;
+            i = -1;
             dialogueBoxObject.SetActive(false);
         }
 
@@ -53,8 +53,8 @@ public class Dialogue_UIController : MonoBehaviour
         {
             Speak(dialogueOptions[i]);
         }
-        // Runs in both branches, so after the hide it goes 0 to 1, and the next call shows line 1
-        // again.
+        // Runs in both branches, so after the hide it goes -1 to 0, and the next call shows the
+        // first line again.
         i++;
     }
 

@@ -114,7 +114,7 @@ public class InventoryUIController : MonoBehaviour, IMenuController
         }
         else
         {
-            itemsNavigation.selectOnLeft = gridArea.GetChild(numColumns).gameObject.GetComponent<Button>();
+            itemsNavigation.selectOnLeft = gridArea.GetChild(numColumns - 1).gameObject.GetComponent<Button>();
         }
 
         exitButton.navigation = navigation;
@@ -250,13 +250,13 @@ public class InventoryUIController : MonoBehaviour, IMenuController
             Vector2 childPos = InventoryGrid.transform.GetChild(i).GetComponent<RectTransform>().anchoredPosition;
             if (pos.x == childPos.x)
             {
-                numColumns++;
+                numRows++;
                 foundColumnCount = true;
                 continue;
             }
             if (foundColumnCount == false)
             {
-                numRows++;
+                numColumns++;
             }
         }
     }

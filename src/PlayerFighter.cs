@@ -70,10 +70,11 @@ public class PlayerFighter : MonoBehaviour, IHealthController, IDamageController
             Debug.LogWarning("No player water controller attached to Luna");
         }
 
-        // On first run the stored health is seeded from maxHealth while the serialized health
-        // field is kept. Later runs load the saved value.
+        // On first run health and the stored health are seeded from maxHealth. Later runs load the
+        // saved value.
         if (!PlayerPrefs.HasKey("CurrentHealth")) {
             PlayerPrefs.SetFloat("CurrentHealth", maxHealth);
+            this.health = maxHealth;
         }
         else {
             this.health = PlayerPrefs.GetFloat("CurrentHealth");
@@ -501,8 +502,9 @@ public class PlayerFighter : MonoBehaviour, IHealthController, IDamageController
     private void UpdateHealthDisplay() {
         int i = 0;
         // Counts whole hearts: each heart whose full point fits in health is filled. With health
-        // 2.5, hearts 0 and 1 fill and the loop stops with i at 2.
-        for(; i + 1 <= health; i++) {
+        // 2.5, hearts 0 and 1 fill and the loop stops with i at 2. Health above the heart count
+        // (before adjustHealth clamps it) fills every heart.
+        for(; i + 1 <= health && i < healthDisplay.Count; i++) {
             (healthDisplay[i].transform.GetChild(0).gameObject.GetComponent<Image>()).fillAmount = 1f;
         }
         // The heart after the whole ones shows the fraction, so 2.5 gives heart 2 a fill of 0.5.

@@ -235,9 +235,6 @@ public class Scene1_1_Storypoints : MonoBehaviour, IStorypoints
 
         currentlyPlayingMinigame = true;
         scoreDisplay.SetActive(true);
-
-        // switch cameras
-        _minigameCam.Priority = 0;     
     
         // start timer
         timer.startTimer(minigameTime, "EndMinigame");
@@ -307,6 +304,8 @@ public class Scene1_1_Storypoints : MonoBehaviour, IStorypoints
     }
 
     public void PatchieEndGameSequence(){
+        // switch cameras
+        _minigameCam.Priority = 0;
         MusicManager.MyMusicManager.PlayOtherMusicEvent(patchieMusic);
         minigameWaterCollider.SetActive(false);
         patchie.GetComponent<NPC>().talkToNode = "Patchie.GameEnd";

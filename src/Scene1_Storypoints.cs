@@ -191,14 +191,10 @@ public class Scene1_Storypoints : MonoBehaviour, IStorypoints
                 
                 if (tempBubbleTransform != null)
                 {
-                    // Assigns the parent to itself, so the hierarchy is unchanged; only the
-                    // position set below has an effect.
-                    helpBubble.transform.parent = helpBubble.transform.parent;
+                    helpBubble.transform.parent = helpBubbleCanvas.transform;
 
-                    // TransformPoint is given a world position rather than a local offset, so the
-                    // bubble lands at the bubble transform's position transformed a second time,
-                    // not exactly on it.
-                    Vector3 cloneStartingPos = tempBubbleTransform.transform.TransformPoint(tempBubbleTransform.transform.position);
+                    // The bubble lands on the bubble transform's world position.
+                    Vector3 cloneStartingPos = tempBubbleTransform.transform.position;
 
                     helpBubble.transform.position = cloneStartingPos;
                 }
@@ -782,11 +778,8 @@ public class Scene1_Storypoints : MonoBehaviour, IStorypoints
                 // only once per call.
                 waitingForButtonsToEnable = false;
 
-                // The listener is never removed in this class; each call of this method adds
-                // another one to the journal button.
-                journalButton.onClick.AddListener(()=>{
-                // Pressing the journal button advances the dialogue.
-                dialogue_CustomUtils.ContinueDialogue();});
+                // Pressing the journal button advances the dialogue until closeJournal removes it.
+                journalButton.onClick.AddListener(dialogue_CustomUtils.ContinueDialogue);
             }
 
             yield return null;
@@ -956,6 +949,9 @@ public class Scene1_Storypoints : MonoBehaviour, IStorypoints
 
         // Allows players to leave tasks again once they are done with them
         tasksButton.interactable = true;
+
+        // The journal button no longer advances the dialogue
+        journalButton.onClick.RemoveListener(dialogue_CustomUtils.ContinueDialogue);
 
         // Closes the journal from code instance instead of the player pressing escape before dialogue continues
         uIInteraction.CloseMenus();

@@ -30,8 +30,13 @@ public class VignetteController : MonoBehaviour
 
     public void ChangeVignette(float targetIntensity, Color color, float time = 0.2f)
     {
-        vignetteAnimRate = time;
+        // time is the seconds a fade from 0 to 1 takes; a running fade is replaced.
+        vignetteAnimRate = 1f / time;
         vignette.color.value = color;
+        if (vignetteCoroutine != null)
+        {
+            StopCoroutine(vignetteCoroutine);
+        }
         vignetteCoroutine = StartCoroutine(UpdateVignette(targetIntensity));
     }
 

@@ -165,6 +165,8 @@ public class CombatTests : GameTest
             bee.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
             bee.transform.position = new Vector3(9, 9, 0);
         });
+        // A first run has no saved health: Luna starts with maxHealth
+        PlayerPrefs.DeleteAll();
         void Sting()
         {
             bee.transform.position = f.transform.position;
@@ -188,6 +190,9 @@ public class CombatTests : GameTest
         Near(new Vector3(0, -3, 0), f.transform.position);
         Assert.Contains("ResetScene", Heard());
         Assert.True(InputSim.IsCategoryEnabled("Luna"));
+        f.adjustHealth(1.5f);
+        Assert.Equal(5, f.Health);
+        Assert.All(f.healthDisplay, h => Assert.Equal(1, h.transform.GetChild(0).GetComponent<Image>().fillAmount));
     }
 
     [Fact]

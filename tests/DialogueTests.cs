@@ -189,7 +189,7 @@ public class DialogueTests : GameTest
         Sprite happy = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
         Build(() =>
         {
-            BuildDialogue(YarnProgram.FromText("title: Test.Commands\n---\n<<camera_look Patchie>>\n<<setsprite Clint happy>>\n===\n"));
+            BuildDialogue(YarnProgram.FromText("title: Test.Commands\n---\n<<camera_look Patchie>>\n<<setsprite Clint happy>>\nCrow: Caw!\n===\n"));
             cam = Make<Camera>("Main Camera");
             cam.tag = "MainCamera";
             cam.transform.position = new Vector3(0, 0, -10);
@@ -201,6 +201,8 @@ public class DialogueTests : GameTest
         Frame();
         runner.StartDialogue("Test.Commands");
         Assert.Equal(happy, clint.GetComponent<SpriteRenderer>().sprite);
+        // A speaker with no object in the scene still gets the bubble
+        Assert.Equal("Caw!", utils.speechBubbleText.text.Trim());
         Vector3 toPatchie = (new Vector3(5, 0, 10)).normalized;
         Assert.True(Vector3.Distance(toPatchie, cam.transform.forward) < 0.001f);
         utils.panCameraToSpeakingNPC("Patchie");
@@ -274,5 +276,7 @@ public class DialogueTests : GameTest
         }
         box.toggleDialogue();
         Assert.False(box.dialogueBoxObject.activeSelf);
+        box.toggleDialogue();
+        Assert.Equal("What's crackin'?", text.text);
     }
 }

@@ -29,6 +29,16 @@ public class InventoryAndTaskTests : GameTest
         }
     }
 
+    // Places each item button in a three-column grid, as the grid layout does.
+    class GridCell : MonoBehaviour
+    {
+        void Awake()
+        {
+            int i = transform.GetSiblingIndex();
+            GetComponent<RectTransform>().anchoredPosition = new Vector2(i % 3 * 100, -(i / 3) * 100);
+        }
+    }
+
     Story story;
     Alerts alerts;
 
@@ -98,7 +108,7 @@ public class InventoryAndTaskTests : GameTest
     [Fact]
     public void InventoryScreenBuildsItemButtonsShowsTheSelectionAndCleansUp()
     {
-        GameObject prefab = EngineLoop.NewPrefab("Item", typeof(RectTransform), typeof(Image), typeof(Button), typeof(InventoryUIItem));
+        GameObject prefab = EngineLoop.NewPrefab("Item", typeof(RectTransform), typeof(Image), typeof(Button), typeof(InventoryUIItem), typeof(GridCell));
         Make<TextMeshProUGUI>("Amount", Make<Image>("Badge", prefab.transform).transform);
         GameObject screen = new GameObject("InventoryUI");
         screen.SetActive(false);
@@ -137,6 +147,16 @@ public class InventoryAndTaskTests : GameTest
         screen.SetActive(false);
         Frame();
         Assert.Equal(0, grid.childCount);
+
+        // Five items in three columns: two rows, the right column leads to the items scrollbar
+        foreach (string item in new[] { "cup", "peter", "purpleberry" })
+        {
+            Inventory.PlayerInventory.AddItem(new InventoryItem(item), true);
+        }
+        screen.SetActive(true);
+        Assert.Same(ui.itemsScrollbar, grid.GetChild(2).GetComponent<Button>().navigation.selectOnRight);
+        Assert.Same(grid.GetChild(0).GetComponent<Button>(), grid.GetChild(3).GetComponent<Button>().navigation.selectOnUp);
+        Assert.Same(grid.GetChild(2).GetComponent<Button>(), ui.itemsScrollbar.navigation.selectOnLeft);
     }
 
     [Fact]

@@ -91,6 +91,34 @@ public class NpcTests : GameTest
     }
 
     [Fact]
+    public void AnAllyHitsARootEnemyAndRetriesAgainAfterItsTargetWasCleared()
+    {
+        AllyAttacker ally = null;
+        EnemyController crow = null;
+        Build(() =>
+        {
+            CombatTests.Luna();
+            ally = Walker<AllyAttacker>("Ally", 0, 4);
+            crow = Make<EnemyController>("Crow");
+            crow.gameObject.AddComponent<BoxCollider2D>();
+            crow.transform.position = new Vector3(0.8f, 4, 0);
+        });
+        Frame();
+        ally.SetTarget(crow.gameObject);
+        Assert.True(ally.AttackOnce());
+        Assert.Equal(2, crow.Health);
+
+        crow.transform.position = new Vector3(20, 4, 0);
+        Assert.False(ally.AttackOnce());
+        ally.SetTarget(null);
+        Run(1.1f);
+        ally.SetTarget(crow.gameObject);
+        Assert.False(ally.AttackOnce());
+        Run(5);
+        Assert.Equal(1, crow.Health);
+    }
+
+    [Fact]
     public void CrowPatrolsThrowsAtLunaAndFliesOffWhenLow()
     {
         EnemyController crow = null;

@@ -227,7 +227,14 @@ public class Scene1StoryTests : StoryTest
     [Fact]
     public void BothTasksScareClintThenTheBeeCutsceneAndClintsWordsMoveTheStoryOn()
     {
-        Scene1();
+        Transform anchor = null;
+        Scene1(() =>
+        {
+            anchor = new GameObject("DialogueBubble_Transform").transform;
+            anchor.SetParent(clint.transform, false);
+            anchor.localPosition = new Vector3(0, 2, 0);
+            s.helpBubbleCanvas = new GameObject("HelpCanvas");
+        });
         Tasks.UpdateTask("Fill up cup by the river");
         Assert.False(bees.activeSelf);
         Tasks.UpdateTask("Collect some crystals", 5);
@@ -236,6 +243,7 @@ public class Scene1StoryTests : StoryTest
         Assert.False(clint.GetComponent<Follower>().enabled);
 
         Relay("ClintBeeAttack");
+        Assert.Equal(anchor.position, s.helpBubble.transform.position);
         Run(1);
         Assert.Null(s.sleepingBag.GetComponent<NPC>().talkToNode);
         Run(7.5f);

@@ -100,6 +100,7 @@ public class Scene1_1StoryTests : StoryTest
         Talk(patchie.GetComponent<NPC>().talkToNode);
         Run(8);
         Assert.True(s.currentlyPlayingMinigame && s.targets.activeSelf && s.surfMusic.activeSelf);
+        Assert.True(s._minigameCam.Priority > s._mainCam.Priority);
         Assert.Equal(2f, luna.transform.position.x);
         for (int i = 0; i < 5; i++)
         {
@@ -107,6 +108,7 @@ public class Scene1_1StoryTests : StoryTest
         }
         Run(3);
         Assert.True(s.minigameComplete && !s.scoreDisplay.activeSelf);
+        Assert.Equal(0, s._minigameCam.Priority);
         Assert.True(Tasks.TaskIsCompleted("Play this ridiculous squirrel game"));
         Assert.Equal(1, PlayerPrefs.GetInt("HasPlayedMinigame"));
 

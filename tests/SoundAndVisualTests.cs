@@ -146,6 +146,15 @@ public class SoundAndVisualTests : GameTest
         volume.GetComponent<VignetteController>().ResetVignette();
         Assert.Equal(Color.white, colour.colorFilter.value);
         Assert.Equal(0, vignette.intensity.value);
+
+        // A longer time fades slower, a second call replaces the first, and a reset stays
+        volume.GetComponent<VignetteController>().ChangeVignette(1, Color.black, 2);
+        volume.GetComponent<VignetteController>().ChangeVignette(1, Color.black, 2);
+        Run(0.5f);
+        Assert.InRange(vignette.intensity.value, 0.2f, 0.3f);
+        volume.GetComponent<VignetteController>().ResetVignette();
+        Run(0.5f);
+        Assert.Equal(0, vignette.intensity.value);
     }
 
     [Fact]
