@@ -6,7 +6,7 @@ public class BeeSwarmManager : MonoBehaviour
 {
     public GameObject beePrefab;
     public GameObject parentPoint;
-    public int numberOfBees;
+    public int numberOfBees = 20;
     public bool spawnedBee;
     private List<Bee> bees;
     private Follower myFollower;
@@ -37,8 +37,7 @@ public class BeeSwarmManager : MonoBehaviour
 
         //Creat Bees
         bees = new List<Bee>();
-        // Always spawns 20 bees; numberOfBees is not read here.
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < numberOfBees; i++)
         {
             float randPointX = Random.Range(-0.5f, 0.5f);
             float randPointY = Random.Range(-0.5f, 0.5f);

@@ -31,6 +31,10 @@ public class ColorAdjustmentController : MonoBehaviour
     public void ChangeColor(Color colorTarget, float time = 1.5f)
     {
         colorAdjustAnimTime = time;
+        if (colorAdjustCoroutine != null)
+        {
+            StopCoroutine(colorAdjustCoroutine);
+        }
         colorAdjustCoroutine = StartCoroutine(UpdateColor(colorTarget));
     }
 

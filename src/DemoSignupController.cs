@@ -43,13 +43,18 @@ public class DemoSignupController : MonoBehaviour
         StreamWriter wr = new StreamWriter(emailFilePath, true);
         // The form is cleared only after a line is written.
         if (email.text.Length > 0) {
-            wr.WriteLine(firstName.text + "," + lastName.text + "," + email.text);
+            wr.WriteLine(CsvField(firstName.text) + "," + CsvField(lastName.text) + "," + CsvField(email.text));
             firstName.text = "";
             lastName.text = "";
             email.text = "";
         }
         wr.Flush();
         wr.Close();
+    }
+
+    // A field holding a comma or a quote is quoted, its quotes doubled, so it stays one column.
+    static string CsvField(string text) {
+        return text.Contains(",") || text.Contains("\"") ? "\"" + text.Replace("\"", "\"\"") + "\"" : text;
     }
 
     public void AddEmailMailchimp() {

@@ -93,7 +93,9 @@ public class EnemyController : MonoBehaviour, IHealthController, IHittable {
     
     private void OnDestroy() {
         // Unregisters from PlayerFighter, which AddEnemy registered in Start.
-        luna.RemoveEnemy(gameObject);
+        if (luna != null) {
+            luna.RemoveEnemy(gameObject);
+        }
     }
 
     Coroutine poisonCoroutine;

@@ -137,6 +137,10 @@ public class Follower : MonoBehaviour
                 npc.StopMoving();
                 rb.velocity = new Vector2(0, 0);
             }
+            if (pc != null)
+            {
+                pc.UpdateAIMovement(new Vector2(0, 0));
+            }
             Debug.Log("Reached target");
             return;
         }

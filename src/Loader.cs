@@ -41,7 +41,7 @@ public class Loader : MonoBehaviour
         if (File.Exists(filePath))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            FileStream inventoryFile = File.Open(filePath, FileMode.Open);
+            using FileStream inventoryFile = File.Open(filePath, FileMode.Open);
 
             //have to have a player inventory first
             if (Inventory.PlayerInventory != null && inventoryFile.Length > 0)
@@ -73,7 +73,7 @@ public class Loader : MonoBehaviour
         if (File.Exists(filePath))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            FileStream tasksFile = File.Open(filePath, FileMode.Open);
+            using FileStream tasksFile = File.Open(filePath, FileMode.Open);
 
             if (PlayerTasks.Tasks != null && tasksFile.Length > 0)
             {
@@ -98,7 +98,7 @@ public class Loader : MonoBehaviour
         if (File.Exists(filePath))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            FileStream tasksFile = File.Open(filePath, FileMode.Open);
+            using FileStream tasksFile = File.Open(filePath, FileMode.Open);
 
             if (PlayerTasks.Tasks != null && tasksFile.Length > 0)
             {
@@ -125,7 +125,7 @@ public class Loader : MonoBehaviour
         if (File.Exists(filePath))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            FileStream friendsFile = File.Open(filePath, FileMode.Open);
+            using FileStream friendsFile = File.Open(filePath, FileMode.Open);
 
             if (FriendsManager.MyFriendsManager != null && friendsFile.Length > 0)
             {

@@ -110,8 +110,8 @@ public class MusicManager : MonoBehaviour
     // Make main music wait a certain amount of time before coming back on
     public void WaitAndStartMainMusic(float time)
     {        
-        // Only one handle is kept, so calling this again before the first finishes leaves the
-        // earlier coroutine running and no longer cancellable.
+        // Only one handle is kept, so a pending restart is cancelled before the new one starts.
+        StopWaitingMusic();
         waitingMusic = StartCoroutine(StartMusicAfterTime(time));
     }
     private IEnumerator StartMusicAfterTime(float time)

@@ -24,8 +24,8 @@ public class PlayerAlertTrigger : MonoBehaviour
     /// </summary>
     private void OnTriggerStay2D(Collider2D col)
     {        
-        // Only use NPC's and only if there's not already an alert active from this object
-        if (col.gameObject.GetComponent<NPC>() != null &&  col.gameObject.name != currentlyHoveringOver)
+        // Only use NPC's and only if there's not already an alert active on an object
+        if (col.gameObject.GetComponent<NPC>() != null &&  string.IsNullOrEmpty(currentlyHoveringOver))
         {
             // If the Npc has a non-empty string on which node / character they speak next, they're considered interactable
             int isTalkingCharacter;
