@@ -55,8 +55,7 @@ public class BeeSwarmManager : MonoBehaviour
 
             Vector3 currentStepMovementTargetMiddle = currentStepMovementTargetUp + (currentStepMovementTargetDownwards - currentStepMovementTargetUp) / 2
                 + Vector3.up * Random.Range(1f, 2f);
-            Bee temp = new Bee(currentStepMovementTargetUp, currentStepMovementTargetMiddle, currentStepMovementTargetDownwards, bee, parentPoint.transform.position);
-            bees.Add(temp);
+            bees.Add(new Bee(currentStepMovementTargetUp, currentStepMovementTargetMiddle, currentStepMovementTargetDownwards, bee, parentPoint.transform.position));
 
         }
     }

@@ -12,7 +12,6 @@ public class LayerEventSetting
     /// </summary>
     public int GetLayerID()
     {
-        int size = this.layerID;
-        return size < 0 ? -1 : size;
+        return layerID < 0 ? -1 : layerID;
     }
 }

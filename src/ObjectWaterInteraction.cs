@@ -4,8 +4,7 @@ public class ObjectWaterInteraction : MonoBehaviour
 {
     private void OnTriggerStay2D(Collider2D collider2D)
     {
-        GameObject obj;
-        obj = collider2D.gameObject;
+        GameObject obj = collider2D.gameObject;
         //if the object is the crystal, and it is asleep.
         // Keys are not destroyable
         if (obj.name.Contains("crystal") || obj.name.Contains("Crystal"))

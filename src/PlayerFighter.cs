@@ -59,13 +59,13 @@ public class PlayerFighter : MonoBehaviour, IHealthController, IDamageController
     // Start is called before the first frame update
     void Start()
     {
-        playerController = GetComponent<PlayerController>() as PlayerController;
+        playerController = GetComponent<PlayerController>();
         if(playerController == null) {
             Debug.LogWarning("No player controller attached to Luna");
         }
 
-        characterAnimator = GetComponent<CharacterAnimator>() as CharacterAnimator;
-        playerWaterController = GetComponent<PlayerWaterController>() as PlayerWaterController;
+        characterAnimator = GetComponent<CharacterAnimator>();
+        playerWaterController = GetComponent<PlayerWaterController>();
         if(playerWaterController == null) {
             Debug.LogWarning("No player water controller attached to Luna");
         }

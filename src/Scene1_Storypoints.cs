@@ -194,9 +194,7 @@ public class Scene1_Storypoints : MonoBehaviour, IStorypoints
                     helpBubble.transform.parent = helpBubbleCanvas.transform;
 
                     // The bubble lands on the bubble transform's world position.
-                    Vector3 cloneStartingPos = tempBubbleTransform.transform.position;
-
-                    helpBubble.transform.position = cloneStartingPos;
+                    helpBubble.transform.position = tempBubbleTransform.transform.position;
                 }
 
                 // Set before the coroutine starts so a second call during the cutscene is ignored

@@ -34,7 +34,7 @@ public class SetupButtonGlyph : MonoBehaviour
         }
         // Mouse bindings have no glyphs of their own, so mouse users are shown the keyboard
         // prompts.
-        if (controllerType == (Controller)player.controllers.Mouse)
+        if (controllerType == player.controllers.Mouse)
         {
             controllerType = player.controllers.Keyboard;
         }
@@ -47,7 +47,7 @@ public class SetupButtonGlyph : MonoBehaviour
 
         // Joysticks are looked up by hardware type GUID and the bound element id, so different
         // pads with the same layout share one glyph table.
-        if (controllerType != (Controller)player.controllers.Keyboard)
+        if (controllerType != player.controllers.Keyboard)
         {
             int actionId = actionElementMap.elementIdentifierId;
 

@@ -127,7 +127,7 @@ public class Throwable : MonoBehaviour
             // The pickup drops only when range runs out, never when something is hit.
             if(collectiblePf != null)
             {
-                GameObject instance = Instantiate(collectiblePf, gameObject.transform.position, Quaternion.identity);
+                Instantiate(collectiblePf, gameObject.transform.position, Quaternion.identity);
             }
 
             Destroy(gameObject);

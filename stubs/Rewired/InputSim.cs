@@ -97,9 +97,8 @@ namespace Rewired
         /// <summary>Host-side: plugs in a pad; Input.GetJoystickNames lists it too.</summary>
         public static Joystick AttachJoystick(string name, Guid hardwareTypeGuid)
         {
-            List<Joystick> joysticks = ReInput.controllers.joysticks;
             Joystick joystick = new Joystick(name, hardwareTypeGuid);
-            joysticks.Add(joystick);
+            ReInput.controllers.joysticks.Add(joystick);
             Input.joystickNames.Add(name);
             return joystick;
         }

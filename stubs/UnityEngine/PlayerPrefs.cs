@@ -46,9 +46,8 @@ namespace UnityEngine
 
         public static void Save()
         {
-            Dictionary<string, object> data = Data;
             StringBuilder text = new StringBuilder();
-            foreach (KeyValuePair<string, object> pair in data)
+            foreach (KeyValuePair<string, object> pair in Data)
             {
                 string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
                 string value = pair.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture)

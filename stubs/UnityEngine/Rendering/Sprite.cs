@@ -24,8 +24,7 @@ namespace UnityEngine
         /// <summary>pivot is normalized (0..1) within rect, as the engine takes it.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            Sprite sprite = new Sprite(texture, rect, new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit);
-            return sprite;
+            return new Sprite(texture, rect, new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit);
         }
 
         public Texture2D texture
