@@ -80,10 +80,10 @@ public class AllyAttacker : MonoBehaviour
                 targetHealth.adjustHealth(-attackDamage);
             }
             //if the health controller is on the parent gameobject the above query will not work, so we should check the parent gameobject
-            IHealthController directChildHealth = target.transform.parent != null ? target.transform.parent.gameObject.GetComponent<IHealthController>() : null;
-            if (directChildHealth != null)
+            IHealthController parentHealth = target.transform.parent != null ? target.transform.parent.gameObject.GetComponent<IHealthController>() : null;
+            if (parentHealth != null)
             {
-                directChildHealth.adjustHealth(-attackDamage);
+                parentHealth.adjustHealth(-attackDamage);
             }
 
             //get the AI State controller, hit it if it exists
@@ -92,10 +92,10 @@ public class AllyAttacker : MonoBehaviour
             {
                 enemyController.GetHit(attackDamage);
             }
-            IHittable directChildController = target.transform.parent != null ? target.transform.parent.gameObject.GetComponent<IHittable>() : null;
-            if (directChildController != null)
+            IHittable parentHittable = target.transform.parent != null ? target.transform.parent.gameObject.GetComponent<IHittable>() : null;
+            if (parentHittable != null)
             {
-                directChildController.GetHit(attackDamage);
+                parentHittable.GetHit(attackDamage);
             }
 
             return true;

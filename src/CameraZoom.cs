@@ -15,15 +15,12 @@ public class CameraZoom : MonoBehaviour
         cam = GetComponent<CinemachineVirtualCamera>();
     }
 
-    /// <summary>
-    /// dist is a target orthographic size, not a distance.
-    /// </summary>
-    public void ZoomToSize(float dist)
+    public void ZoomToSize(float targetSize)
     {
         float startZoom = cam.m_Lens.OrthographicSize;
         // Calls are not cancelled, so a second zoom started mid-zoom runs alongside the first on
         // the same lens.
-        StartCoroutine(Zoom(startZoom, dist));
+        StartCoroutine(Zoom(startZoom, targetSize));
     }
 
     IEnumerator Zoom(float startSize, float endSize)

@@ -16,7 +16,7 @@ public class LocateCreatureBubbleController : MonoBehaviour
     public GameObject transform_parent;
     
     public RectTransform helpCanvas;
-    private RectTransform bubbleSize;
+    private RectTransform bubbleRect;
 
     public DialogueRunner dialogueRunnerPopups;
 
@@ -33,7 +33,7 @@ public class LocateCreatureBubbleController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        bubbleSize = GetComponent<RectTransform>();
+        bubbleRect = GetComponent<RectTransform>();
 
         dialogueRunnerPopups.StartDialogue("Clint.Intro");
         
@@ -61,18 +61,17 @@ public class LocateCreatureBubbleController : MonoBehaviour
     {
         while (!creatureOnScreen)
         {
-            Vector2 normAngle;
             // Unit direction from luna toward clintDialogue, so each component lies between -1 and
             // 1 and scales the limits below.
-            normAngle = (clintDialogue.position - luna.position).normalized;
+            Vector2 direction = (clintDialogue.position - luna.position).normalized;
 
             // Half the canvas minus half the bubble, the caret size and a 0.1 margin keeps the
             // bubble inside the canvas. Example: canvas 400, bubble 100, caret 20 gives 200 - 50 -
             // 20 - 0.1 = 129.9.
-            float bubbleHeightLim = helpCanvas.sizeDelta.y / 2 - bubbleSize.sizeDelta.y / 2 - carat.sizeDelta.y - 0.1f;
-            float bubbleWidthLim = helpCanvas.sizeDelta.x / 2 - bubbleSize.sizeDelta.x / 2 - carat.sizeDelta.y - 0.1f;
+            float bubbleHeightLim = helpCanvas.sizeDelta.y / 2 - bubbleRect.sizeDelta.y / 2 - carat.sizeDelta.y - 0.1f;
+            float bubbleWidthLim = helpCanvas.sizeDelta.x / 2 - bubbleRect.sizeDelta.x / 2 - carat.sizeDelta.y - 0.1f;
             
-            bubbleSize.anchoredPosition = new Vector3(normAngle.x * bubbleWidthLim, normAngle.y * bubbleHeightLim, 0);
+            bubbleRect.anchoredPosition = new Vector3(direction.x * bubbleWidthLim, direction.y * bubbleHeightLim, 0);
          
             // Each pass ends by completing the shown line and handing input back to luna, so the
             // intro loop never holds the dialogue input map.
@@ -90,14 +89,14 @@ public class LocateCreatureBubbleController : MonoBehaviour
         caret.SetActive(false);
         caret_alt.SetActive(true);
 
-        bubbleSize.anchoredPosition = new Vector3(0, 0, 0);
+        bubbleRect.anchoredPosition = new Vector3(0, 0, 0);
     
         
         // The bubble's parent is moved under transform_parent, and both offsets are zeroed so it
         // sits on that object.
-        bubbleSize.parent.GetComponent<RectTransform>().SetParent(transform_parent.gameObject.transform);
-        bubbleSize.parent.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, 0, 0);
-        bubbleSize.anchoredPosition = new Vector3(0, 0, 0);
+        bubbleRect.parent.GetComponent<RectTransform>().SetParent(transform_parent.gameObject.transform);
+        bubbleRect.parent.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, 0, 0);
+        bubbleRect.anchoredPosition = new Vector3(0, 0, 0);
 
 
         

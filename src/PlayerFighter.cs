@@ -85,15 +85,15 @@ public class PlayerFighter : MonoBehaviour, IHealthController, IDamageController
         // Hearts stack upward by half a heart's height and alternate between x = 6 and x = -6.
         // That gives a zigzag column, with heart 3 at y = 1.5 heart heights on the left.
         float increase = heartPF.GetComponent<RectTransform>().sizeDelta.y/2f;
-        float maxWidth = 6;
+        float heartX = 6;
         // Slap raycasts skip the player's own colliders and the Ignore Raycast layer.
         raycastLayers = ~LayerMask.GetMask("Ignore Raycast", "Player");
         //show heart health display
         for(int i = 0; i < Mathf.RoundToInt(maxHealth); i++) {
             GameObject newHeart = Instantiate(heartPF, healthDisplayStartPoint);
-            newHeart.GetComponent<RectTransform>().localPosition = new Vector2(maxWidth, increase * i);
+            newHeart.GetComponent<RectTransform>().localPosition = new Vector2(heartX, increase * i);
             healthDisplay.Add(newHeart.GetComponent<Image>());
-            maxWidth = -maxWidth;
+            heartX = -heartX;
         }
         // Names and prefabs are paired by index. Extra entries in the longer array are ignored,
         // and a duplicate name throws from Dictionary.Add.
@@ -414,15 +414,15 @@ public class PlayerFighter : MonoBehaviour, IHealthController, IDamageController
             // Items without a limited amount are always throwable. Limited ones need at least one
             // in the inventory, and one is removed after the throw is queued.
             if(!hasLimitedAmount || Inventory.PlayerInventory.ContainsItem(equippedThrowItem)) {
-                Vector2 playerDistFromCenter = (Vector2)(crossHairs.position - luna.position).normalized;
+                Vector2 aimDirection = (Vector2)(crossHairs.position - luna.position).normalized;
                 GameObject itemToThrow = throwItemList[equippedThrowItem];
                 if(itemToThrow == null) {
                     Debug.LogWarning("The current throw item does not have a prefab equipped to throw");
                     return;
                 }
-                characterAnimator.FaceDirection(playerDistFromCenter.x, playerDistFromCenter.y);
+                characterAnimator.FaceDirection(aimDirection.x, aimDirection.y);
                 characterAnimator.Attack(0f, 0f, "Throw" + equippedThrowItem);
-                StartCoroutine(WaitAndThrow(itemToThrow, playerDistFromCenter));
+                StartCoroutine(WaitAndThrow(itemToThrow, aimDirection));
                 playerWaterController.UseWater(ItemList.throwItemWaterUse[equippedThrowItem]);
                 if(hasLimitedAmount && !Inventory.PlayerInventory.RemoveItem(equippedThrowItem, 1)) {
                     Debug.Log("Error removing object from inventory");
@@ -441,32 +441,32 @@ public class PlayerFighter : MonoBehaviour, IHealthController, IDamageController
         // The spawn point is pushed out of the player's body by an amount that depends on the
         // dominant axis. The aim is then recomputed from that point, so the item still heads at
         // the crosshairs.
-        Vector3 temp = luna.position;
+        Vector3 spawnPosition = luna.position;
         //adjust the throwing object's position to avoid collisions
         if(Mathf.Abs(direction.x) > Mathf.Abs(direction.y)) {
             if(direction.x > 0f) {
-                temp = new Vector3(temp.x + .4f, temp.y, temp.z);
+                spawnPosition = new Vector3(spawnPosition.x + .4f, spawnPosition.y, spawnPosition.z);
             }
             else {
-                temp = new Vector3(temp.x - .2f, temp.y, temp.z);
+                spawnPosition = new Vector3(spawnPosition.x - .2f, spawnPosition.y, spawnPosition.z);
             }
         }
         else {
             if(direction.y > 0f) {
-                temp = new Vector3(temp.x, temp.y + .6f, temp.z);
+                spawnPosition = new Vector3(spawnPosition.x, spawnPosition.y + .6f, spawnPosition.z);
             }
             else {
-                temp = new Vector3(temp.x, temp.y - 1.9f, temp.z);
+                spawnPosition = new Vector3(spawnPosition.x, spawnPosition.y - 1.9f, spawnPosition.z);
             }
         }
-        Vector2 playerDistFromCenter = (crossHairs.position - temp).normalized;
-        GameObject tempObj = Instantiate(itemToThrow, temp, Quaternion.identity);
+        Vector2 launchDirection = (crossHairs.position - spawnPosition).normalized;
+        GameObject thrownItem = Instantiate(itemToThrow, spawnPosition, Quaternion.identity);
         // Thrown items go to layer 9 before the force is applied.
-        tempObj.layer = 9;
-        tempObj.GetComponent<Throwable>().thrower = luna.position;
+        thrownItem.layer = 9;
+        thrownItem.GetComponent<Throwable>().thrower = luna.position;
         // A one-frame force of 10 along the unit direction, so launch speed depends on the
         // prefab's Rigidbody2D mass.
-        tempObj.GetComponent<Rigidbody2D>().AddForce(playerDistFromCenter * 10);
+        thrownItem.GetComponent<Rigidbody2D>().AddForce(launchDirection * 10);
         SoundEffectsPlayer.MySoundEffectsPlayer.PlayGlobalSoundEffect("ThrowItem");
     }
     #endregion

@@ -20,44 +20,44 @@ public class SetupButtonGlyph : MonoBehaviour
     {
         // Falls back to the first joystick, then the keyboard, when no controller has been used
         // yet, so a prompt is always chosen.
-        Controller controllerType = player.controllers.GetLastActiveController();
-        print("last active controller: " + controllerType);
-        if(controllerType == null)
+        Controller controller = player.controllers.GetLastActiveController();
+        print("last active controller: " + controller);
+        if(controller == null)
         {
             if(player.controllers.joystickCount > 0)
             {
-                controllerType = player.controllers.Joysticks[0];
+                controller = player.controllers.Joysticks[0];
             } else
             {
-                controllerType = player.controllers.Keyboard;
+                controller = player.controllers.Keyboard;
             }
         }
         // Mouse bindings have no glyphs of their own, so mouse users are shown the keyboard
         // prompts.
-        if (controllerType == player.controllers.Mouse)
+        if (controller == player.controllers.Mouse)
         {
-            controllerType = player.controllers.Keyboard;
+            controller = player.controllers.Keyboard;
         }
 
-        ActionElementMap actionElementMap = player.controllers.maps.GetFirstElementMapWithAction(controllerType, action, false);
+        ActionElementMap actionElementMap = player.controllers.maps.GetFirstElementMapWithAction(controller, action, false);
 
         string imageName = "";
 
-        print(">> controller: " + controllerType);
+        print(">> controller: " + controller);
 
         // Joysticks are looked up by hardware type GUID and the bound element id, so different
         // pads with the same layout share one glyph table.
-        if (controllerType != player.controllers.Keyboard)
+        if (controller != player.controllers.Keyboard)
         {
-            int actionId = actionElementMap.elementIdentifierId;
+            int elementId = actionElementMap.elementIdentifierId;
 
-            string controllerGUID = (controllerType as Joystick).hardwareTypeGuid.ToString().Trim();
+            string controllerGUID = (controller as Joystick).hardwareTypeGuid.ToString().Trim();
 
             Dictionary<int, string> actionToName;
             InputGlyphLookup.controllers.TryGetValue(controllerGUID, out actionToName);
             if (actionToName != null)
             {
-                imageName = actionToName[actionId];
+                imageName = actionToName[elementId];
             }
             else
             {
@@ -72,7 +72,7 @@ public class SetupButtonGlyph : MonoBehaviour
             {
                 action = "InteractMelee";
             }
-            actionElementMap = player.controllers.maps.GetFirstElementMapWithAction(controllerType, action, false);
+            actionElementMap = player.controllers.maps.GetFirstElementMapWithAction(controller, action, false);
             imageName = actionElementMap.elementIdentifierName + "_button";
         }
 

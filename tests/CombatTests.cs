@@ -39,7 +39,7 @@ public class CombatTests : GameTest
 
     static RectTransform Panel(string name) => (RectTransform)new GameObject(name, typeof(RectTransform)).transform;
 
-    internal static GameObject Item(string name, bool players = true)
+    internal static GameObject Item(string name, bool isPlayerThrowable = true)
     {
         GameObject p = EngineLoop.NewPrefab(name, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(Throwable));
         p.GetComponent<CircleCollider2D>().isTrigger = true;
@@ -47,7 +47,7 @@ public class CombatTests : GameTest
         Throwable t = p.GetComponent<Throwable>();
         SetField(t, "itemName", name);
         SetField(t, "collectiblePf", EngineLoop.NewPrefab(name + " pickup"));
-        t.isPlayerThrowable = players;
+        t.isPlayerThrowable = isPlayerThrowable;
         return p;
     }
 

@@ -48,7 +48,7 @@ namespace FunkyCode {
             }
 
             // Converts time to degrees, e.g. time 0.25 gives a direction of 90 plus shadowOffset.
-            float t = time * 360;
+            float time360 = time * 360;
 
             float height = dayProperties.shadowHeight.Evaluate(time);
             float shadowAlpha = dayProperties.shadowAlpha.Evaluate(time);
@@ -66,7 +66,7 @@ namespace FunkyCode {
 
             Lighting2D.DayLightingSettings.height = height;
             Lighting2D.DayLightingSettings.ShadowColor.a = shadowAlpha;
-            Lighting2D.DayLightingSettings.direction = t + dayProperties.shadowOffset;
+            Lighting2D.DayLightingSettings.direction = time360 + dayProperties.shadowOffset;
 
             for (int i = 0; i < nightProperties.Length; i ++) 
             { 

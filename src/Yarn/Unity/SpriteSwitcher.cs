@@ -24,11 +24,11 @@ namespace Yarn.Unity
             Sprite found = null;
 
             // find the named sprite
-            foreach (var sprite in sprites)
+            foreach (var info in sprites)
             {
-                if (sprite.name == spriteName)
+                if (info.name == spriteName)
                 {
-                    found = sprite.sprite;
+                    found = info.sprite;
                     break;
                 }
             }
