@@ -40,7 +40,7 @@ namespace Yarn.Unity
         private readonly Dictionary<string, YarnNode> nodes = new Dictionary<string, YarnNode>();
         private readonly HashSet<YarnProgram> loadedPrograms = new HashSet<YarnProgram>();
         private readonly Dictionary<string, CommandHandler> commandHandlers = new Dictionary<string, CommandHandler>();
-        private readonly Dictionary<string, KeyValuePair<int, ReturnFunction>> functions = new Dictionary<string, KeyValuePair<int, ReturnFunction>>();
+        private readonly Dictionary<string, KeyValuePair<int, ReturningFunction>> functions = new Dictionary<string, KeyValuePair<int, ReturningFunction>>();
 
         // Where the running node is: its code, the next instruction and the options gathered so far.
         private YarnNode currentNode;
@@ -156,9 +156,9 @@ namespace Yarn.Unity
         /// <summary>
         /// Lets expressions call name(...) with parameterCount arguments (-1 = any number).
         /// </summary>
-        public void AddFunction(string name, int parameterCount, ReturnFunction implementation)
+        public void AddFunction(string name, int parameterCount, ReturningFunction implementation)
         {
-            functions[name] = new KeyValuePair<int, ReturnFunction>(parameterCount, implementation);
+            functions[name] = new KeyValuePair<int, ReturningFunction>(parameterCount, implementation);
         }
 
         // ------------------------------------------------------------------
@@ -453,7 +453,7 @@ namespace Yarn.Unity
 
         Value IExpressionContext.CallFunction(string functionName, Value[] parameters)
         {
-            KeyValuePair<int, ReturnFunction> function;
+            KeyValuePair<int, ReturningFunction> function;
             if (!functions.TryGetValue(functionName, out function))
             {
                 throw new InvalidOperationException("The Yarn function " + functionName + " has not been added.");
